@@ -1,0 +1,27 @@
+using System;
+using Microsoft.UI.Xaml.Data;
+
+namespace ExpertWidget.UI.Converters
+{
+    public class TeachingTipOpenConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, string language)
+        {
+            bool isInvalid = (bool)value;
+            // A null parameter counts as not selected, and any other non-bool value throws.
+            bool isTouchRadioButtonSelected = parameter == null ? false : (bool)parameter;
+            bool isTeachingTipOpend = false;
+            // The tip is open only when the value is valid and the touch option is selected.
+            if (!isInvalid && isTouchRadioButtonSelected)
+            {
+                isTeachingTipOpend = true;
+            }
+            return isTeachingTipOpend;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, string language)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
