@@ -9,14 +9,21 @@ namespace ExpertWidget.DataUploader
         /// A SQLite connection string, not a bare path; %USERPROFILE% is expanded once, at type
         /// initialization.
         /// </summary>
-        public static readonly string DB_PATH = Environment.ExpandEnvironmentVariables("Data Source=%USERPROFILE%\\AppData\\Local\\BRIVERIA\\BRIVERIABusinessUtility\\UserData.db");
+        public static readonly string DB_PATH = Environment.ExpandEnvironmentVariables("Data Source=%USERPROFILE%\\AppData\\Local\\BRIVERIA\\BRIVERIAExpertWidget\\UserData.db");
         public static readonly string EXPIRY_PATH = Environment.ExpandEnvironmentVariables("%TEMP%\\BRIVERIA\\ExpertWidget\\UserDataExpiredConfig.json");
-        public static readonly string ONLINE_EXPIRED_CONFIG_PATH = "https://downloads.example/data/UserDataExpiredConfig.json";
+        /// <summary>
+        /// EXPERTWIDGET_UPLOADER_HOST (e.g. http://127.0.0.1:5080), when set, points the connectivity
+        /// test URLs, the online expiry config and the telemetry endpoint at that host; unset keeps
+        /// the addresses given here and the SDK's own endpoint.
+        /// </summary>
+        private static readonly string HOST = Environment.GetEnvironmentVariable("EXPERTWIDGET_UPLOADER_HOST")?.TrimEnd('/');
+        public static readonly string ONLINE_EXPIRED_CONFIG_PATH = HOST == null ? "https://downloads.example/data/UserDataExpiredConfig.json" : HOST + "/data/UserDataExpiredConfig.json";
+        public static readonly string TELEMETRY_ENDPOINT = HOST == null ? null : HOST + "/v2/track";
 
 
         public static readonly string INSRUMENTATION_KEY = "YOUR_INSTRUMENTATION_KEY";
         public static readonly List<string> SUPPORTED_FAMILY_NAMES = new List<string> { "BRIVERIA ExpertBook", "EXPERTBOOK", "ExpertBook", "BRIVERIA BR1100CKA", "BRIVERIA BR1100FKA" };
-        public static readonly List<string> TEST_URLS = new List<string> { "http://www.bing.com", "http://www.aparat.com", "http://www.baidu.com" };
+        public static readonly List<string> TEST_URLS = HOST == null ? new List<string> { "http://www.bing.com", "http://www.aparat.com", "http://www.baidu.com" } : new List<string> { HOST };
 
         /// <summary>
         /// One second short of a day: 86399.

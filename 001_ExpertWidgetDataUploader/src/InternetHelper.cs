@@ -5,7 +5,7 @@ using System.Net;
 using System.Threading;
 using Utility.Logger;
 
-namespace ExpertWidget.DataUploader
+namespace ExpertWidget.DataUploader.Internet
 {
     class InternetHelper
     {

@@ -119,6 +119,7 @@ namespace ExpertWidget.DataUploader
             serviceOptions.EnableEventCounterCollectionModule = false;
             serviceOptions.EnablePerformanceCounterCollectionModule = false;
             serviceOptions.InstrumentationKey = Constant.INSRUMENTATION_KEY;
+            serviceOptions.EndpointAddress = Constant.TELEMETRY_ENDPOINT ?? serviceOptions.EndpointAddress;
 
             services.AddApplicationInsightsTelemetryWorkerService(serviceOptions);
 
