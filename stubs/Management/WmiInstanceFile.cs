@@ -49,7 +49,7 @@ namespace System.Management
                 return new List<Dictionary<string, object>>();
             }
 
-            using var document = JsonDocument.Parse(File.ReadAllText(path));
+            using var document = Read(path);
             foreach (var cls in document.RootElement.EnumerateObject())
             {
                 if (string.Equals(cls.Name, className, StringComparison.OrdinalIgnoreCase))
@@ -59,6 +59,22 @@ namespace System.Management
             }
 
             return new List<Dictionary<string, object>>();
+        }
+
+        /// <summary>A file being rewritten is read again shortly, as its writer finishes.</summary>
+        private static JsonDocument Read(string path)
+        {
+            for (var attempt = 1; ; attempt++)
+            {
+                try
+                {
+                    return JsonDocument.Parse(File.ReadAllText(path));
+                }
+                catch (Exception e) when ((e is JsonException || e is IOException) && attempt < 20)
+                {
+                    System.Threading.Thread.Sleep(50);
+                }
+            }
         }
 
         private static List<Dictionary<string, object>> ToInstances(JsonElement list)

@@ -27,6 +27,8 @@ namespace ExpertWidget.Tests
             Environment.SetEnvironmentVariable("USERPROFILE", Root);
             Environment.SetEnvironmentVariable("UserProfile", Root);
             Environment.SetEnvironmentVariable("TEMP", Root);
+            // Local application data (key containers, the TPM stand-in's keys) on Linux and macOS.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "local"));
 
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();

@@ -21,7 +21,7 @@ namespace ExpertWidget.Utility.ConfigManager
         {
             string file = JsonConvert.SerializeObject(config, Newtonsoft.Json.Formatting.Indented);
 
-            RsaSignature.RsaSignature myRsaSignature = new RsaSignature.RsaSignature();
+            DalneLia.Security.Cryptography.RSAEncryptor myRsaSignature = new DalneLia.Security.Cryptography.RSAEncryptor();
             string signature = myRsaSignature.Sign(file);
             file += signature;
 
@@ -65,7 +65,7 @@ namespace ExpertWidget.Utility.ConfigManager
                 return false;
             }
 
-            RsaSignature.RsaSignature myRsaSignature = new RsaSignature.RsaSignature();
+            DalneLia.Security.Cryptography.RSAEncryptor myRsaSignature = new DalneLia.Security.Cryptography.RSAEncryptor();
             // if can't verify use the default config file.
             if (!myRsaSignature.Verify(data, signature))
             {

@@ -3,14 +3,27 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 
-namespace ExpertWidget.Utility.RsaSignature
+namespace DalneLia.Security.Cryptography
 {
-    class RsaSignature
+    public class RSAEncryptor : IEncryptor
     {
         private string publicKey = "<RSAKeyValue><Modulus>0Ocf2ZcKSmECVLhRA9VOh987eVdrwswEPwcKk4vwVs62xv/9YE5SCBp9SJA+7UOk/GVveWWx1Xn9ucfiCYWbKhuiBtB2HQOCqQgYHvHY0H47NvOIiJeeE+/ry+usRGnskFDxf5zGRBM6t1cBe4KZ5QRwyFJ+/+E6uv5B30wtpKE=</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>";
         private string rsaKey = "<RSA_PRIVATE_KEY_XML_PLACEHOLDER>";
 
         RSACryptoServiceProvider rsa;
+
+        public RSAEncryptor()
+        {
+        }
+
+        /// <summary>
+        /// Uses the given key XML instead of the embedded one: a public key verifies only, a
+        /// private key also signs.
+        /// </summary>
+        public RSAEncryptor(string rsaKeyXml)
+        {
+            rsaKey = rsaKeyXml;
+        }
 
         /// <summary>
         /// Loads the key pair from rsaKey; Sign and Verify call it lazily on first use and then
