@@ -1,7 +1,7 @@
 using DalneLia.UI.Interface;
 using ExpertWidget.Models;
-using Microsoft.Toolkit.Mvvm.ComponentModel;
-using Microsoft.Toolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
 using NLog;
 using System;
 using System.Collections.Generic;

@@ -17,7 +17,7 @@ using ExpertWidget.Utilities.Tools;
 using ExpertWidget.Views;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
-using Microsoft.Toolkit.Mvvm.Messaging;
+using CommunityToolkit.Mvvm.Messaging;
 using NLog;
 using System;
 using System.IO.Abstractions;

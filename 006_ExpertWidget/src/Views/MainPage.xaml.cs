@@ -2,7 +2,7 @@ using ExpertWidget.Kernel.Enumeration;
 using ExpertWidget.Models;
 using ExpertWidget.Models.DialogService;
 using ExpertWidget.ViewModels;
-using Microsoft.Toolkit.Mvvm.Messaging;
+using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.UI.Input;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;

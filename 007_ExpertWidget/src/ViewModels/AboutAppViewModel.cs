@@ -3,7 +3,7 @@ using ExpertWidget.Kernel;
 using ExpertWidget.Kernel.Parameter;
 using ExpertWidget.Models;
 using ExpertWidget.Models.DataCollector.Interface;
-using Microsoft.Toolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.ComponentModel;
 using NLog;
 using System;
 using System.Collections.Generic;

@@ -3,9 +3,9 @@ using ExpertWidget.Kernel.Enumeration;
 using ExpertWidget.Models;
 using ExpertWidget.Models.ConfigManager.Interfaces;
 using ExpertWidget.Models.DialogService;
-using Microsoft.Toolkit.Mvvm.ComponentModel;
-using Microsoft.Toolkit.Mvvm.Input;
-using Microsoft.Toolkit.Mvvm.Messaging;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
 using NLog;
 using System.Collections.ObjectModel;
 

@@ -5,8 +5,8 @@ using DalneLia.Registry.RegistryMonitors;
 using DalneLia.UI.Interface;
 using ExpertWidget.Core.Kernel.Enumeration;
 using ExpertWidget.Models.ConfigManager.Interfaces;
-using Microsoft.Toolkit.Mvvm.ComponentModel;
-using Microsoft.Toolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
 using Microsoft.Win32;
 using NLog;
 

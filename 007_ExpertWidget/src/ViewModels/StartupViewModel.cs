@@ -13,8 +13,8 @@ using DalneLia.Installer;
 using DalneLia.IO;
 using DalneLia.UI.Interface;
 using ExpertWidget.Models.ShellFolder.Interfaces;
-using Microsoft.Toolkit.Mvvm.ComponentModel;
-using Microsoft.Toolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
 using NLog;
 
 namespace ExpertWidget.ViewModels

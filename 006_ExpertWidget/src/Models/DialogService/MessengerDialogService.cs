@@ -1,7 +1,7 @@
 namespace ExpertWidget.Models.DialogService
 {
     using ExpertWidget.Kernel.Enumeration;
-    using Microsoft.Toolkit.Mvvm.Messaging;
+    using CommunityToolkit.Mvvm.Messaging;
 
     /// <summary>
     /// Dialogs are not shown here; they are sent through the messenger for a view registered on
@@ -46,14 +46,14 @@ namespace ExpertWidget.Models.DialogService
 
             switch (result)
             {
-                case DialogMessageType.ERROR:
+                case DialogMessageType.InternalProcessError:
                     dialogMessage = new DialogMessage(
                                             Resources.StringResources.Resources.Warning,
                                             Resources.StringResources.Resources.InternalProcessError,
                                             Resources.StringResources.Resources.Ok);
                     break;
 
-                case DialogMessageType.RESET:
+                case DialogMessageType.Reset:
                     dialogMessage = new DialogMessage(
                                             Resources.StringResources.Resources.ResetToDefault,
                                             Resources.StringResources.Resources.AllWillBeCleared,
@@ -61,7 +61,7 @@ namespace ExpertWidget.Models.DialogService
                                             Resources.StringResources.Resources.Cancel);
                     break;
 
-                case DialogMessageType.CLEAR:
+                case DialogMessageType.Clear:
                     dialogMessage = new DialogMessage(
                                             Resources.StringResources.Resources.ClearCustomizedFunction,
                                             Resources.StringResources.Resources.FunctionWillBeCleared,
@@ -69,7 +69,7 @@ namespace ExpertWidget.Models.DialogService
                                             Resources.StringResources.Resources.Cancel);
                     break;
 
-                case DialogMessageType.KEY_ALREADY_EXISTS:
+                case DialogMessageType.FunctionCommandAlreadyExists:
                     dialogMessage = new DialogMessage(
                                             Resources.StringResources.Resources.Warning,
                                             Resources.StringResources.Resources.FunctionAlreadyExists,
@@ -78,7 +78,7 @@ namespace ExpertWidget.Models.DialogService
 
                 // Carries a link to the download centre and the two text parts joined by a line
                 // break, to be shown around the link.
-                case DialogMessageType.WIN_ACPI_NOT_FOUND:
+                case DialogMessageType.CouldNotLaunchApp:
                     dialogMessage = new DialogMessage(
                         Resources.StringResources.Resources.ApplicationNotSupported,
                         Resources.StringResources.Resources.ApplicationNotSupportedContent1,
@@ -88,34 +88,34 @@ namespace ExpertWidget.Models.DialogService
                         Resources.StringResources.Resources.Ok);
                     // The token lets the receiver tell which dialog the user answered; types
                     // without a token cannot be told apart by it.
-                    dialogMessage.Token = DialogMessageType.WIN_ACPI_NOT_FOUND.ToString();
+                    dialogMessage.Token = DialogMessageType.CouldNotLaunchApp.ToString();
                     break;
 
-                case DialogMessageType.NOT_ACOVER:
+                case DialogMessageType.AppNotSupported:
                     dialogMessage = new DialogMessage(
                         Resources.StringResources.Resources.ApplicationNotSupported,
                         Resources.StringResources.Resources.ModelNotSupportedContent,
                         Resources.StringResources.Resources.Ok);
-                    dialogMessage.Token = DialogMessageType.NOT_ACOVER.ToString();
+                    dialogMessage.Token = DialogMessageType.AppNotSupported.ToString();
                     break;
 
                 // Offers three choices: save, don't save and cancel.
-                case DialogMessageType.SAVE_MODIFIED_HOTKEY:
+                case DialogMessageType.CloseWithoutSaving:
                     dialogMessage = new DialogMessage(
                         Resources.StringResources.Resources.SaveChangesAsk,
                         Resources.StringResources.Resources.SaveChangesContent,
                         Resources.StringResources.Resources.Save,
                         Resources.StringResources.Resources.DontSave,
                         Resources.StringResources.Resources.Cancel);
-                    dialogMessage.Token = DialogMessageType.SAVE_MODIFIED_HOTKEY.ToString();
+                    dialogMessage.Token = DialogMessageType.CloseWithoutSaving.ToString();
                     break;
 
-                case DialogMessageType.DISPLAY_SWITCH_UNINSTALL_ONLY:
+                case DialogMessageType.UninstallWPF:
                     dialogMessage = new DialogMessage(
                         Resources.StringResources.Resources.Warning,
                         Resources.StringResources.Resources.PleaseUninstallContent,
                         Resources.StringResources.Resources.Ok);
-                    dialogMessage.Token = DialogMessageType.DISPLAY_SWITCH_UNINSTALL_ONLY.ToString();
+                    dialogMessage.Token = DialogMessageType.UninstallWPF.ToString();
                     break;
 
                 // Any unlisted type falls back to the generic internal error dialog.

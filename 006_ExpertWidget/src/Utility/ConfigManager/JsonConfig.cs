@@ -22,7 +22,7 @@ namespace ExpertWidget.Utility.ConfigManager
 
         public void dump() {
             foreach ( FunctionCommand functionKey in functionkey_list ) {
-                Logger.Logger.Log(Logger.Logger.LogType.Info, "JsonConfig", "list: " + functionKey.type + " ," + functionKey.name + " ," + functionKey.path);
+                Logger.Logger.Log(Logger.Logger.LogType.Info, "JsonConfig", "list: " + functionKey.Type + " ," + functionKey.Name + " ," + functionKey.Path);
             }
         }
     }

@@ -5,7 +5,6 @@ using System.Linq;
 using Grpc.Core;
 using Grpc.Net.Client;
 using ExpertWidget.Models.CCServiceGrpcClientAgent.Interfaces;
-using ExpertWidget.Kernel.FunctionCommand;
 using ExpertWidget.Kernel.Enumeration;
 using NLogger = NLog;
 

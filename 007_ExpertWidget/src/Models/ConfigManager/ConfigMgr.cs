@@ -1,5 +1,4 @@
 using ExpertWidget.Kernel.Enumeration;
-using ExpertWidget.Kernel.FunctionCommand;
 using ExpertWidget.Kernel.Parameter;
 using ExpertWidget.Models.ConfigManager.Interfaces;
 using ExpertWidget.Models.CCServiceGrpcClientAgent.Interfaces;
