@@ -29,6 +29,8 @@ namespace ExpertWidget.Tests
             Environment.SetEnvironmentVariable("TEMP", Root);
             // Local application data (key containers, the TPM stand-in's keys) on Linux and macOS.
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "local"));
+            // The registry stand-in's file, shared with the device-service stand-in.
+            Environment.SetEnvironmentVariable("EXPERTWIDGET_REGISTRY_FILE", Path.Combine(Root, "registry.json"));
 
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();

@@ -123,11 +123,11 @@ namespace ExpertWidget.Models.ConfigManager
 
             try
             {
-                // Directory.Delete without the recursive flag throws IOException if the folder is
-                // not empty. The catch then returns -1 without resetting the server.
-                if (_fileSystem.Directory.Exists(PathParameter.PathFunctionList))
+                // An IOException while deleting the list file is caught below, which returns -1
+                // without resetting the server.
+                if (_fileSystem.File.Exists(PathParameter.PathFunctionList))
                 {
-                    _fileSystem.Directory.Delete(PathParameter.PathFunctionList);
+                    _fileSystem.File.Delete(PathParameter.PathFunctionList);
                 }
                 result = _clientAgent.ResetFunctionCommandList();
             }
