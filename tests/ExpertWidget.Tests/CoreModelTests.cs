@@ -13,12 +13,12 @@ namespace ExpertWidget.Tests
         public void LanguageItem_MapsExactIdThenSameLanguageThenEnglish()
         {
             Assert.Equal("de-DE", LanguageItem.MappingLanguage("de-DE").ID);
-            Assert.Equal("Deutsch", LanguageItem.MappingLanguage("de-AT").DisplayName);
+            Assert.Equal("Germany / De (DE)", LanguageItem.MappingLanguage("de-AT").DisplayName);
             Assert.Equal("de-DE", LanguageItem.MappingLanguage("de-AT").ID);
 
             var fallback = LanguageItem.MappingLanguage("sw-KE");
             Assert.Equal("en", fallback.ID);
-            Assert.Equal("English", fallback.DisplayName);
+            Assert.Equal("United States / En (US)", fallback.DisplayName);
         }
 
         [Fact]
