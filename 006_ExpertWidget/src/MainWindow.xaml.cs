@@ -108,7 +108,7 @@ namespace ExpertWidget
                 return;
             if (_viewModelLocator.FunctionKeySelection.IsFunctionKeyConfigsChanged)
             {
-                this.ShowDialog(DialogMessageType.SetFunctionKeyCloseMainWindowDialog);
+                this.ShowDialog(DialogMessageType.CloseWithoutSaving);
                 // Marking the event handled cancels this close while the dialog is shown.
                 args.Handled = true;
             }

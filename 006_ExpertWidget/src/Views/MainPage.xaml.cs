@@ -119,9 +119,10 @@ namespace ExpertWidget.Views
         private async void ShowMessageDialog(DialogMessage dlgMsg)
         {
             ContentDialogResult result;
-            // Quit, admin and OS check messages use the left-aligned dialog. Whatever the user
-            // answers, the window then closes.
-            if (dlgMsg.Token == DialogMessageType.Quit.ToString() || dlgMsg.Token == DialogMessageType.Checked_IsAdmin.ToString() || dlgMsg.Token == DialogMessageType.Checked_IsOS.ToString())
+            // The startup refusals (service unreachable, old version installed, device not
+            // supported) use the left-aligned dialog. Whatever the user answers, the window then
+            // closes.
+            if (dlgMsg.Token == DialogMessageType.CouldNotLaunchApp.ToString() || dlgMsg.Token == DialogMessageType.UninstallWPF.ToString() || dlgMsg.Token == DialogMessageType.AppNotSupported.ToString())
             {
                 result = await LeftAlignedWarningDlg.ShowMessageAsync(dlgMsg);
             }
@@ -130,11 +131,11 @@ namespace ExpertWidget.Views
                 result = await GeneralDlg.ShowMessageAsync(dlgMsg);
             }
 
-            if (dlgMsg.Token == DialogMessageType.Quit.ToString() || dlgMsg.Token == DialogMessageType.Checked_IsAdmin.ToString() || dlgMsg.Token == DialogMessageType.Checked_IsOS.ToString())
+            if (dlgMsg.Token == DialogMessageType.CouldNotLaunchApp.ToString() || dlgMsg.Token == DialogMessageType.UninstallWPF.ToString() || dlgMsg.Token == DialogMessageType.AppNotSupported.ToString())
             {
                 MainWindow.Handle.Close();
             }
-            else if (dlgMsg.Token == DialogMessageType.KeysHaveNotSaved.ToString())
+            else if (dlgMsg.Token == DialogMessageType.CloseWithoutSaving.ToString())
             {
                 // For unsaved keys, Primary saves before running the follow-up action, and
                 // Secondary runs its action without saving. Closing the dialog any other way does
@@ -512,7 +513,7 @@ namespace ExpertWidget.Views
 
         private async void OnClearAllButtonClick(object sender, RoutedEventArgs e)
         {
-            var clearAll = _dialogService.CreateDialogMessage(DialogMessageType.ClearAll);
+            var clearAll = _dialogService.CreateDialogMessage(DialogMessageType.Clear);
             if (await GeneralDlg.ShowMessageAsync(clearAll) is ContentDialogResult.Primary)
             {
                 _viewModelLocator.FunctionKeySelection.ClearCustomFunctionCommand.Execute(null);
@@ -540,20 +541,20 @@ namespace ExpertWidget.Views
 
         private async void Button_Click_DeleteCustomFunctionCommand(object sender, RoutedEventArgs e)
         {
-            var noticeDeleteCommand = _dialogService.CreateDialogMessage(DialogMessageType.ClearAll);
+            var noticeDeleteCommand = _dialogService.CreateDialogMessage(DialogMessageType.Clear);
             if (await GeneralDlg.ShowMessageAsync(noticeDeleteCommand) is ContentDialogResult.Primary)
             {
                 var clickedCustomCommand = (sender as Button).DataContext as FunctionCommand;
                 // The command is removed from the manager only if the view model first accepted
-                // dropping it from the key configurations. Otherwise the admin notice is shown and
-                // nothing is deleted.
+                // dropping it from the key configurations. Otherwise the internal error notice is
+                // shown and nothing is deleted.
                 if (_viewModelLocator.FunctionKeySelection.DeleteCustomConfigFromViewModel(clickedCustomCommand))
                 {
                     _viewModelLocator.FunctionCommandManager.DeleteFunctionCommand.Execute(clickedCustomCommand);
                 }
                 else
                 {
-                    ShowMessageDialog(_dialogService.CreateDialogMessage(DialogMessageType.AdminFunction2));
+                    ShowMessageDialog(_dialogService.CreateDialogMessage(DialogMessageType.InternalProcessError));
                 }
             }
         }

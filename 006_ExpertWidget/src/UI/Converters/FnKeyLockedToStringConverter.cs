@@ -13,7 +13,7 @@ namespace ExpertWidget.UI.Converters
             string content = parameter.ToString();
             FnKeyOption isFnLocked = (FnKeyOption)value;
 
-            if (isFnLocked == FnKeyOption.Locked)
+            if (isFnLocked == FnKeyOption.LockFn)
             {
                 // With the Fn lock set, the key label becomes for example "Fn+F5".
                 content = "Fn+" + parameter.ToString();
