@@ -1,6 +1,5 @@
 using DalneLia.Shell;
 using ExpertWidget.Models;
-using ExpertWidget.Services.RuleBook;
 using ExpertWidget.UI.Utilities;
 using ExpertWidget.ViewModels;
 using Microsoft.UI.Xaml;
@@ -23,6 +22,11 @@ namespace ExpertWidget.Views
         {
             this.InitializeComponent();
         }
+
+        /// <summary>
+        /// The dialog's view model, for the typed bindings of its XAML.
+        /// </summary>
+        public CustomFunctionCommandViewModel ViewModel => _viewModelLocator.CustomFunctionCommand;
 
         public FunctionCommand SelectedCustonFunctionCommand
         {
