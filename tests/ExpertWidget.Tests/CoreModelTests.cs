@@ -22,6 +22,15 @@ namespace ExpertWidget.Tests
         }
 
         [Fact]
+        public void SingleInstance_OnlyTheFirstLaunchOwnsTheAppMutex()
+        {
+            var name = "ExpertWidgetTest-" + System.Guid.NewGuid().ToString("N");
+
+            Assert.True(ExpertWidget.UI.Utilities.ApplicationHelper.IsFirstTimeLaunch(name));
+            Assert.False(ExpertWidget.UI.Utilities.ApplicationHelper.IsFirstTimeLaunch(name));
+        }
+
+        [Fact]
         public void FunctionKeyList_GoesThroughJsonAndBack_KeepingTypeNamePathAndIcon()
         {
             var icon = new MemoryStream(new byte[] { 1, 2, 3, 4 });
