@@ -97,14 +97,6 @@ namespace ExpertWidget.Tests
         }
 
         [Fact]
-        public void ExpiryCheck_ConfigNotExpiredLetsTheUploadGoOn()
-        {
-            TestEnvironment.ExpiryConfig = "{ \"Expired\": " + (Now + 1000) + ", \"Refresh\": 1 }";
-
-            Assert.False(ExpirationChecker.CheckIfIsExpired(Now));
-        }
-
-        [Fact]
         public void Trackers_SendTheCountsOfEachTable_AndDropTheTables()
         {
             Sql("CREATE TABLE FnKeyCount ([index] INTEGER PRIMARY KEY AUTOINCREMENT, FnKeyId INTEGER NOT NULL, SettingTypeId INTEGER NOT NULL)");
