@@ -210,14 +210,7 @@ namespace Tpm2Lib
         public Tpm2(TbsDevice device, Behavior behavior = Behavior.Default) { }
 
         /// <summary>Sets the authorization value for the next command.</summary>
-        public Tpm2 this[AuthValue auth]
-        {
-            get
-            {
-                _nextAuth = auth?.Value ?? Array.Empty<byte>();
-                return this;
-            }
-        }
+        public Tpm2 this[AuthValue auth] => this[auth?.Value];
 
         public Tpm2 this[byte[] authValue]
         {
