@@ -27,5 +27,13 @@ namespace ExpertWidget.Views
         {
             Frame.Navigate(typeof(MainPage));
         }
+
+        /// <summary>
+        /// Shows the personal data statement again, after it was accepted.
+        /// </summary>
+        private async void Button_Click_PersonalDataStatement(object sender, RoutedEventArgs e)
+        {
+            await new PersonalDataDialog { XamlRoot = XamlRoot }.ShowAsync();
+        }
     }
 }

@@ -1,7 +1,9 @@
 using ExpertWidget.Models.DialogService;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
+using NLog;
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace ExpertWidget.Views
@@ -12,6 +14,13 @@ namespace ExpertWidget.Views
     /// </summary>
     public sealed partial class LeftAlignedWarningDialog : ContentDialog
     {
+        /// <summary>
+        /// Prevent reentry dialog.
+        /// </summary>
+        private readonly SemaphoreSlim _dlgPopLock = new(1, 1);
+
+        private readonly ILogger _logger = LogManager.GetCurrentClassLogger();
+
         public LeftAlignedWarningDialog()
         {
             InitializeComponent();
@@ -19,6 +28,8 @@ namespace ExpertWidget.Views
 
         public async Task<ContentDialogResult> ShowMessageAsync(DialogMessage dlgMsg)
         {
+            // ContentDialog can only be open one at a time, so a second message waits here.
+            await _dlgPopLock.WaitAsync();
             dlgTitle.Text = dlgMsg.TitleText;
             dlgContent1.Text = dlgMsg.ContentText1 + " ";
             dlgLinkText.Text = dlgMsg.ContentTextHyperlinkText ?? string.Empty;
@@ -29,7 +40,20 @@ namespace ExpertWidget.Views
             SecondaryButtonText = dlgMsg.BtnSecondaryText;
             CloseButtonText = dlgMsg.BtnNoneText;
 
-            return await ShowAsync();
+            try
+            {
+                return await ShowAsync();
+            }
+            catch (Exception e)
+            {
+                _logger.Warn(e, "Show dialog error");
+
+                return ContentDialogResult.None;
+            }
+            finally
+            {
+                _dlgPopLock.Release();
+            }
         }
     }
 }

@@ -58,6 +58,13 @@ namespace ExpertWidget.Views
             SetTeachingTipSettings();
         }
 
+        /// <summary>
+        /// The page's view models, for the typed bindings of its XAML.
+        /// </summary>
+        public FunctionKeySelectionViewModel ViewModel => _viewModelLocator.FunctionKeySelection;
+
+        public StartupViewModel Startup => _viewModelLocator.Startup;
+
         protected override void OnNavigatedFrom(NavigationEventArgs e)
         {
             // This undoes each registration made in OnNavigatedTo. Without it, returning to this
