@@ -34,8 +34,8 @@ namespace DalneLia.Security.Cryptography
         /// </summary>
         public TpmEncryptor()
         {
-            // Failures are only logged, so an instance can exist with _tpm, _keyHandle or
-            // _keyPublic null; Sign and Verify then throw on first use.
+            // Failures are logged and thrown again, so a caller can fall back to another
+            // encryptor.
             try
             {
                 //open TPM
@@ -62,8 +62,9 @@ namespace DalneLia.Security.Cryptography
                     new Tpm2bPublicKeyRsa()
                 );
 
-                // Authorization value for the primary key
-                _keyAuth = new byte[] {1, 2, 3};
+                // Authorization value for the primary key: random for each instance, and no larger
+                // than the name algorithm's (SHA-1) digest
+                _keyAuth = System.Security.Cryptography.RandomNumberGenerator.GetBytes(20);
 
                 // Create RSA primary key in the owner hierarchy returning the public part of it, rsaPublic
                 _keyHandle = _tpm[authPolicy].CreatePrimary(
@@ -83,6 +84,7 @@ namespace DalneLia.Security.Cryptography
             catch (Exception exception)
             {
                 _logger.Error(exception, "TPM Initialization Error");
+                throw;
             }
         }
 
@@ -130,7 +132,7 @@ namespace DalneLia.Security.Cryptography
             //Verify the signature over the hash.
             var signature = new SignatureRsassa(TpmAlgId.Sha256, signedHash);
             // Hashing and checking run in software against the public part, so verification needs
-            // no TPM call; it throws if construction failed and _keyPublic stayed null.
+            // no TPM call.
             return _keyPublic.VerifySignatureOverData(signedData, signature);
         }
 
