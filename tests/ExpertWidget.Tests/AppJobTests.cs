@@ -116,6 +116,8 @@ namespace ExpertWidget.Tests
             var language = new LanguageController();
             var about = new AboutAppViewModel(new RecordingNavigation(), language, app.DataCollector, typeof(object));
             var narrator = new NarratorViewModel(app.Selection, app.Commands, about, startup, language);
+            var raised = new List<string>();
+            narrator.PropertyChanged += (_, e) => { lock (raised) { raised.Add(e.PropertyName); } };
 
             Check(startup);
 
@@ -125,6 +127,7 @@ namespace ExpertWidget.Tests
             Assert.Equal("Hotkeys, fnF1 - Wi-Fi", narrator.FuncKeyNarrationContents[0]);
             Assert.Equal("The first of six items", narrator.FuncKeyHelpTextNarrator[0]);
             Assert.Equal("Command setting, List, Wi-Fi, Radio Button", narrator.FuncCmdNarrationContents[0]);
+            Assert.Contains(nameof(NarratorViewModel.FuncCmdNarrationContents), raised);
 
             app.DataCollector.UserDataTimerEnd();
             Assert.Single(DataUploaderTests.Rows("APPLaunch", "1"));
@@ -132,6 +135,12 @@ namespace ExpertWidget.Tests
             (startup, _) = Startup(dir, "BRIVERIA ExpertBook BR1101C_BR1101CG");
             Check(startup);
             Assert.False(startup.IsFirstAppOpened);
+
+            // A corrupt tutorial file still ends the check, with the views loaded.
+            File.WriteAllText(Kernel.Parameter.PathParameter.PathTutorialInfoFile, "{");
+            (startup, app) = Startup(dir, "BRIVERIA ExpertBook BR1101C_BR1101CG");
+            Check(startup);
+            Assert.Equal(6, app.Selection.CurrentFunctionKeyConfigs.Count);
         }
 
         [Fact]

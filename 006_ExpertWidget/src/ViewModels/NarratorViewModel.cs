@@ -144,8 +144,7 @@ namespace ExpertWidget.ViewModels
         }
 
         /// <summary>
-        /// Unlike the hotkey setup, this method has no try/catch, and it raises no property change
-        /// after rebuilding.
+        /// Unlike the hotkey setup, this method has no try/catch.
         /// </summary>
         private void SetupFuncCmdNarrationContents()
         {
@@ -183,6 +182,7 @@ namespace ExpertWidget.ViewModels
                 content += ", Radio Button";
                 FuncCmdNarrationContents.Add(content);
             }
+            OnPropertyChanged(nameof(FuncCmdNarrationContents));
         }
         private void UpdateNarrationContent(object? sender, PropertyChangedEventArgs e)
         {

@@ -74,8 +74,8 @@ namespace ExpertWidget.ViewModels
             {
                 _logger.Info("Check app is enable or not starts");
                 _dataCollector.UserDataTimerStart();
-                // IsChecking is set here and cleared only by the dispatched callback at the end of
-                // the worker, so it stays true while the checks run.
+                // IsChecking is set here and cleared only by a callback the worker dispatches when
+                // it ends, so it stays true while the checks run.
                 IsChecking = true;
                 var checkAppEnableThread = new Thread(CheckAppEnableInDispatcherQueue);
                 checkAppEnableThread.Start();
@@ -101,8 +101,8 @@ namespace ExpertWidget.ViewModels
         {
             try
             {
-                // This call throws when the product code list is null, and the catch below then
-                // skips every dialog and never clears IsChecking.
+                // This call throws when the product code list is null; the catch below then
+                // shows the internal error and clears IsChecking.
                 var isInstallWPF = CheckInstallWPF();
 
                 var isValidDevice = CheckDeviceValidness();
@@ -137,14 +137,21 @@ namespace ExpertWidget.ViewModels
                 {
                     bool isFirstAppOpened = false;
                     // Loading is skipped when no active key config was found, so IsFirstAppOpened
-                    // stays false in that case.
-                    if (isServerConnectness)
+                    // stays false in that case, as it does when loading throws.
+                    try
                     {
-                        _functionCommmandViewModel?.Initialize();
+                        if (isServerConnectness)
+                        {
+                            _functionCommmandViewModel?.Initialize();
 
-                        _functionKeySelectionViewModel?.Intialize();
+                            _functionKeySelectionViewModel?.Intialize();
 
-                        isFirstAppOpened = CheckIsAppOpened();
+                            isFirstAppOpened = CheckIsAppOpened();
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        _logger.Error(ex.ToString());
                     }
 
                     _dispatcher.Dispatch(() =>
@@ -158,6 +165,11 @@ namespace ExpertWidget.ViewModels
             catch (Exception ex)
             {
                 _logger.Error(ex.ToString());
+                _dispatcher.Dispatch(() =>
+                {
+                    ShowDialog(DialogMessageType.InternalProcessError);
+                    IsChecking = false;
+                });
             }
         }
         /// <summary>
