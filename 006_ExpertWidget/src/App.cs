@@ -77,7 +77,7 @@ namespace ExpertWidget
         // Unhandled exception handlers
         private void OnUnHandledException(object sender, Microsoft.UI.Xaml.UnhandledExceptionEventArgs e)
         {
-            _logger.Fatal("Unhandled exception happened: " + e);
+            _logger.Fatal(e.Exception, "Unhandled exception happened: " + e.Message);
         }
     }
 }

@@ -347,6 +347,12 @@ namespace ExpertWidget.ViewModels
             {
                 Logger.Log(Logger.LogType.Warn, "GetJsonConfig", "Failed to verify list file, try to reset the list.");
                 mConfigManager.ResetFunctionList(true);
+                // Once the file is gone, the reload rebuilds the list from the service.
+                if (!System.IO.File.Exists(Global.Constant.FUNCTION_LIST_PATH))
+                {
+                    GetJsonConfig(tmpf);
+                    return;
+                }
             }
 
             // Two separate copies per slot, so editing the working list does not alter the
@@ -766,8 +772,9 @@ namespace ExpertWidget.ViewModels
         }
         /// <summary>
         /// Proceeds only after confirmation. A full reset followed by a reload with no overrides
-        /// returns the slots to whatever ResetFunctionList stored. The service is not contacted
-        /// here, because GetJsonConfig without arguments never pushes.
+        /// returns the slots to whatever ResetFunctionList stored. ResetFunctionList(true) has the
+        /// service restore its own defaults, so nothing is pushed here: GetJsonConfig without
+        /// arguments only reads them back.
         /// </summary>
         private void ResetFunctionCommandList()
         {
@@ -929,9 +936,10 @@ namespace ExpertWidget.ViewModels
                 }
                 // Only the baseline goes to the service, so edits still pending in other slots
                 // stay unsaved. On failure the slot lists have already been changed locally, but
-                // the pick list still holds the item.
+                // the pick list still holds the item and is written back to the reset file.
                 if (!UpdateOriginalConfigListToServer().Equals(0))
                 {
+                    UpdateFunctionListToJson();
                     ShowWarningDialog(Application.Current.FindResource("InternalProcessError").ToString());
                     Logger.Log(Logger.LogType.Error, "", "an internal process error occured when trying to update config list to server");
                 }

@@ -46,20 +46,24 @@ namespace ExpertWidget.Views
 
             ContentDialogResult result;
 
-            // keep showing dialog if settings are not inputted,
-            // until user cancel operation
-            do
+            try
             {
-                result = await ShowAsync();
-                // Runs after every close, including the final one, so the URL box's narration
-                // reflects the invalid-URL message shown for a rejected OK.
-                HandleDlgCallback(result);
+                // keep showing dialog if settings are not inputted,
+                // until user cancel operation
+                do
+                {
+                    result = await ShowAsync();
+                    // Runs after every close, including the final one, so the URL box's narration
+                    // reflects the invalid-URL message shown for a rejected OK.
+                    HandleDlgCallback(result);
+                }
+                while (result == ContentDialogResult.Primary && null == SelectedCustonFunctionCommand);
             }
-            while (result == ContentDialogResult.Primary && null == SelectedCustonFunctionCommand);
-
-            // Released only on a normal return; if ShowAsync throws, the static lock stays taken
-            // and every later ShowDialog call waits forever.
-            _dlgPopLock.Release();
+            finally
+            {
+                // Released also when ShowAsync throws, so a later ShowDialog call is not blocked.
+                _dlgPopLock.Release();
+            }
 
             return result;
         }

@@ -39,7 +39,7 @@ namespace ExpertWidget.Utility.CCGrpcClientAgent
             List<string> retFeatureList = new List<string>();
             try {
                 var channelOptions = new GrpcChannelOptions { Credentials = ChannelCredentials.Insecure };
-                var grpcChannel = GrpcChannel.ForAddress(_ccGrpcChannelAddress, channelOptions);
+                using var grpcChannel = GrpcChannel.ForAddress(_ccGrpcChannelAddress, channelOptions);
                 var client = new CCGrpc.CCGrpcClient(grpcChannel);
                 retFeatureList = client.GetFeatureList(new Empty()).Feature.ToList();
                 // Wait blocks the calling thread until the channel has closed.
@@ -65,7 +65,7 @@ namespace ExpertWidget.Utility.CCGrpcClientAgent
             List<FunctionCommand> retList = new List<FunctionCommand>();
             try {
                 var channelOptions = new GrpcChannelOptions { Credentials = ChannelCredentials.Insecure };
-                var grpcChannel = GrpcChannel.ForAddress(_ccGrpcChannelAddress, channelOptions);
+                using var grpcChannel = GrpcChannel.ForAddress(_ccGrpcChannelAddress, channelOptions);
                 var client = new CCGrpc.CCGrpcClient(grpcChannel);
                 var ccFunctionList = client.GetFunctionCommandList(new Empty()).Functioncommand.ToList();
                 foreach (var ccFunction in ccFunctionList)
@@ -98,7 +98,7 @@ namespace ExpertWidget.Utility.CCGrpcClientAgent
             ret.Ret = -1;
             try {
                 var channelOptions = new GrpcChannelOptions { Credentials = ChannelCredentials.Insecure };
-                var grpcChannel = GrpcChannel.ForAddress(_ccGrpcChannelAddress, channelOptions);
+                using var grpcChannel = GrpcChannel.ForAddress(_ccGrpcChannelAddress, channelOptions);
                 var client = new CCGrpc.CCGrpcClient(grpcChannel);
                 var ccFunctionList = new FunctionCommandList();
                 foreach (var function in list)
@@ -138,7 +138,7 @@ namespace ExpertWidget.Utility.CCGrpcClientAgent
             ret.Ret = -1;
             try {
                 var channelOptions = new GrpcChannelOptions { Credentials = ChannelCredentials.Insecure };
-                var grpcChannel = GrpcChannel.ForAddress(_ccGrpcChannelAddress, channelOptions);
+                using var grpcChannel = GrpcChannel.ForAddress(_ccGrpcChannelAddress, channelOptions);
                 var client = new CCGrpc.CCGrpcClient(grpcChannel);
                 ret = client.ResetFunctionCommandList(new Empty());
                 grpcChannel.ShutdownAsync().Wait();

@@ -29,7 +29,7 @@ namespace ExpertWidget.Utility.UrlChecker
             {
                 var httpWebRequest = WebRequest.Create(UrlPath);
                 httpWebRequest.Method = "HEAD";
-                httpWebRequest.GetResponse();
+                httpWebRequest.GetResponse().Dispose();
             } 
             catch
             {
