@@ -36,6 +36,8 @@ namespace ExpertWidget.Models
             return item != null && OriginalTypeName == item.OriginalTypeName;
         }
 
+        public override int GetHashCode() => OriginalTypeName?.GetHashCode() ?? 0;
+
         private static ILogger _logger = LogManager.GetCurrentClassLogger();
     }
 }

@@ -255,10 +255,11 @@ namespace ExpertWidget.ViewModels
         private void RefreshAppList()
         {
             _logger.Info("Refresh app list");
-            // Skips a new refresh while one is still running. IsRefreshing is only set once the
-            // worker's first dispatch runs, so two quick calls can both start a thread.
+            // Skips a new refresh while one is still running. IsRefreshing is set before the
+            // worker starts, so a second quick call cannot start another thread.
             if (!IsRefreshing)
             {
+                IsRefreshing = true;
                 Thread refreshAppListThread = new(InitializeAppList)
                 {
                     IsBackground = true

@@ -399,11 +399,11 @@ namespace ExpertWidget.ViewModels
         private void ResetConfigAndFunctionCommandToDefault()
         {
             _logger.Info("Reset config and functioncommand to default");
-            // Custom candidates are removed before the reset. Custom commands that the reset
-            // config still references are added back afterwards.
-            DeleteCustomFunctionCommands();
+            // Custom candidates are removed once the reset succeeded. Custom commands that the
+            // reset config still references are added back afterwards.
             if (_configMgr.ResetConfigAndFuncCmdList() == 0)
             {
+                DeleteCustomFunctionCommands();
                 _functionKeyConfigData = _configMgr.GetConfigList();
                 AddCustomDefaultFunctionCommandsAccordingToKeyConfig(_functionKeyConfigData);
                 RefreshFunctionKeyConfigs();

@@ -305,7 +305,7 @@ namespace ExpertWidget.Models.DataCollector
 
         private void CheckReaderMaxCount(string commandText)
         {
-            var reader = SqliteHelper.GetDataReader(_connectionText, commandText);
+            using var reader = SqliteHelper.GetDataReader(_connectionText, commandText);
             while (reader.Read())
             {
                 if (reader.GetInt32(0) >= _dbMaxRowCount)

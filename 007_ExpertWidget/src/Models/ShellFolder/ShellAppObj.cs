@@ -23,7 +23,8 @@ namespace ExpertWidget.Models.ShellFolder
                 ImageStream = new MemoryStream();
                 // After saving, the stream position is at the end, so readers must rewind or use
                 // ToArray.
-                icon.ToBitmap().Save(ImageStream, ImageFormat.Png);
+                using var bitmap = icon.ToBitmap();
+                bitmap.Save(ImageStream, ImageFormat.Png);
             }
             catch (System.Exception ex)
             {
