@@ -45,7 +45,7 @@ namespace ExpertWidget.DataUploader
                             // The array width comes from which names were given, not from the
                             // result. Every selected column must hold a non-null value of the read
                             // type, or the getter throws.
-                            if (!string.IsNullOrEmpty(item3))
+                            if (!string.IsNullOrEmpty(item2) && !string.IsNullOrEmpty(item3))
                             {
                                 while (reader.Read())
                                 {
@@ -114,7 +114,7 @@ namespace ExpertWidget.DataUploader
 
                         using (var reader = command.ExecuteReader())
                         {
-                            if (!string.IsNullOrEmpty(item3))
+                            if (!string.IsNullOrEmpty(item2) && !string.IsNullOrEmpty(item3))
                             {
                                 while (reader.Read())
                                 {
@@ -181,7 +181,7 @@ namespace ExpertWidget.DataUploader
 
                         using (var reader = command.ExecuteReader())
                         {
-                            if (!string.IsNullOrEmpty(item3))
+                            if (!string.IsNullOrEmpty(item2) && !string.IsNullOrEmpty(item3))
                             {
                                 while (reader.Read())
                                 {
@@ -247,7 +247,7 @@ namespace ExpertWidget.DataUploader
 
                         using (var reader = command.ExecuteReader())
                         {
-                            if (!string.IsNullOrEmpty(item3))
+                            if (!string.IsNullOrEmpty(item2) && !string.IsNullOrEmpty(item3))
                             {
                                 while (reader.Read())
                                 {

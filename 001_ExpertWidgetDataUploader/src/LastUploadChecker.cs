@@ -1,3 +1,4 @@
+using Microsoft.Data.Sqlite;
 using Utility.Logger;
 
 namespace ExpertWidget.DataUploader
@@ -44,8 +45,10 @@ namespace ExpertWidget.DataUploader
                                                     "(" + Constant.COLUMN_LASTUPLOADTTIME + ") VALUES( " + Constant.ADD_VALUE_1 + ")",
                                                     nowDate);
             }
-            catch
+            catch (SqliteException e) when (e.SqliteErrorCode == 1)
             {
+                // SQLITE_ERROR, as for a missing table; other errors, such as a locked database,
+                // reach the caller.
                 DbHelper.ExecuteNonQueryCommandToDb(Constant.DB_PATH, "CREATE TABLE IF NOT EXISTS " + Constant.TABLE_LASTUPLOAD +
                                                             "( [" + Constant.COLUMN_INDEX + "] INTEGER NOT NULL PRIMARY KEY AUTOINCREMENT," +
                                                             "[" + Constant.COLUMN_LASTUPLOADTTIME + "] INTEGER NOT NULL )");
