@@ -14,13 +14,13 @@ namespace DalneLia.Infrastructure
         public static IEnumerable<string> GetDeviceModelNames() {
             var modelField = "Model";
             var queryStr = "SELECT " + modelField + " FROM " + "Win32_ComputerSystem";
-            CimSession TempCs = CimSession.Create(null);
+            using CimSession TempCs = CimSession.Create(null);
             IEnumerable<CimInstance> TempQueryResults = TempCs.QueryInstances(
                 "root\\cimv2", "WQL", queryStr
             );
-            // The query is lazy: it runs when the caller enumerates, and a null property value
-            // throws NullReferenceException then.
-            return TempQueryResults.Select(x => x.CimInstanceProperties[modelField].Value.ToString());
+            // The query runs here, before the session is disposed, and a null property value
+            // throws NullReferenceException.
+            return TempQueryResults.Select(x => x.CimInstanceProperties[modelField].Value.ToString()).ToList();
         }
 
         public static IEnumerable<string> GetBiosInformation(string field)
@@ -28,10 +28,11 @@ namespace DalneLia.Infrastructure
             // The field name is pasted into WQL unescaped, so it must be a valid Win32_BIOS
             // property name.
             var queryStr = "SELECT " + field + " FROM " + "Win32_BIOS";
-            var queryResults = CimSession.Create(null).QueryInstances(
+            using var session = CimSession.Create(null);
+            var queryResults = session.QueryInstances(
                 "root\\cimv2", "WQL", queryStr
             );
-            return queryResults.Select(x => x.CimInstanceProperties[field].Value.ToString());
+            return queryResults.Select(x => x.CimInstanceProperties[field].Value.ToString()).ToList();
         }
 
         /// <summary>
@@ -45,8 +46,8 @@ namespace DalneLia.Infrastructure
             {
                 queryStr += " " + condition;
             }
-            CimSession TempCs = CimSession.Create(null);
-            return TempCs.QueryInstances("root\\cimv2", "WQL", queryStr);
+            using CimSession TempCs = CimSession.Create(null);
+            return TempCs.QueryInstances("root\\cimv2", "WQL", queryStr).ToList();
         }
 
         public static bool CheckMmiComputerSystemField(string field, string expectedValue)
@@ -81,7 +82,8 @@ namespace DalneLia.Infrastructure
             var tpmQuery = "SELECT " + isActivated + ", " + isEnabled + ", " + specVersion + " FROM " + "Win32_Tpm";
             var mgmtNamespace = "root\\cimv2\\Security\\MicrosoftTpm";
             //query
-            var queryResults = CimSession.Create(null).QueryInstances(mgmtNamespace, "WQL", tpmQuery);
+            using var session = CimSession.Create(null);
+            var queryResults = session.QueryInstances(mgmtNamespace, "WQL", tpmQuery);
             // Only the last TPM instance decides the result; no instance leaves it false.
             foreach (var result in queryResults)
             {
@@ -116,7 +118,7 @@ namespace DalneLia.Infrastructure
         {
             var bRet = false;
             // query Win32_ComputerSystem
-            var cs = CimSession.Create(null);
+            using var cs = CimSession.Create(null);
             var queryResults = cs.QueryInstances(
                 "root\\cimv2", "WQL",
                 "SELECT " + field + " FROM " + "Win32_ComputerSystem"

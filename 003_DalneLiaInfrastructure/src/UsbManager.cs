@@ -27,11 +27,13 @@ namespace DalneLia.Infrastructure
 
         public IList<UsbData> GetDeviceList()
         {
-            var mgr = new ManagementClass("Win32_Diskdrive");
+            using var mgr = new ManagementClass("Win32_Diskdrive");
+            using var disks = mgr.GetInstances();
             var list = new List<UsbData>();
             
-            foreach (ManagementObject disk in mgr.GetInstances())
+            foreach (ManagementObject disk in disks)
             {
+                var diskStart = list.Count;
                 try {
                     var interfaceType = disk.GetDiskDriveValue(Win32DiskDriveKey.InterfaceType);
                     // Interface types not in the supported list, or not parsable as
@@ -59,10 +61,12 @@ namespace DalneLia.Infrastructure
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
-                    // Any failure on one disk drops that disk only, including ones already partly
-                    // added.
+                    // Any failure on one disk drops that disk only, including entries already
+                    // added for it.
+                    list.RemoveRange(diskStart, list.Count - diskStart);
+                    _logger.Warn(e, "Cannot read a disk drive.");
                     continue;
                 }
             }

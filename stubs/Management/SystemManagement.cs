@@ -13,7 +13,7 @@ namespace System.Management
         public ManagementException(string message) : base(message) { }
     }
 
-    public class ManagementBaseObject
+    public class ManagementBaseObject : IDisposable
     {
         internal readonly Dictionary<string, object> Properties;
 
@@ -35,6 +35,8 @@ namespace System.Management
         }
 
         public override string ToString() => string.Join(", ", Properties.Keys);
+
+        public void Dispose() { }
     }
 
     public class ManagementObject : ManagementBaseObject
