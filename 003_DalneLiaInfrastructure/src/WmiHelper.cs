@@ -10,9 +10,10 @@ namespace DalneLia.Infrastructure
         {
             var bRet = false;
 
-            var mgr = new ManagementClass("Win32_ComputerSystem");
+            using var mgr = new ManagementClass("Win32_ComputerSystem");
+            using var instances = mgr.GetInstances();
 
-            foreach (var queryResult in mgr.GetInstances())
+            foreach (var queryResult in instances)
             {
                 var mo = (ManagementObject)queryResult;
 
@@ -30,8 +31,9 @@ namespace DalneLia.Infrastructure
         {
             // Only the first instance is read; with none, the indexer below throws
             // NullReferenceException.
-            var modelObject = new ManagementClass("Win32_ComputerSystem")
-                .GetInstances()
+            using var mgr = new ManagementClass("Win32_ComputerSystem");
+            using var instances = mgr.GetInstances();
+            var modelObject = instances
                 .OfType<ManagementObject>()
                 .FirstOrDefault();
             var list = new List<string>();
@@ -53,8 +55,9 @@ namespace DalneLia.Infrastructure
         public static IEnumerable<string> GetBiosInformation(string field)
         {
             // Only the first Win32_BIOS instance is read.
-            var biosObj = new ManagementClass("Win32_BIOS")
-                .GetInstances()
+            using var mgr = new ManagementClass("Win32_BIOS");
+            using var instances = mgr.GetInstances();
+            var biosObj = instances
                 .OfType<ManagementObject>()
                 .FirstOrDefault();
             var list = new List<string>();
