@@ -12,7 +12,7 @@ namespace DalneLia.IO
             // A null stream yields default rather than throwing.
             if (stream != null)
             {
-                string json = null;
+                string json;
                 
                 // Disposing the reader also closes the caller's stream, so it cannot be reused
                 // after this call.

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Runtime.Serialization.Json;
 using System.Xml.Serialization;
 
 
@@ -12,14 +11,12 @@ namespace DalneLia.IO
         {
             // read the file and give it back somehow
             XmlSerializer deserializer = new XmlSerializer(typeof(T));
-            T result;
             // FileMode.Open throws if the file does not exist, unlike the JSON reader, which
             // returns default.
-            using (System.IO.FileStream stream = new System.IO.FileStream(filePath, System.IO.FileMode.Open))
+            using (FileStream stream = new FileStream(filePath, FileMode.Open))
             {
-                result = (T)deserializer.Deserialize(stream);
+                return (T)deserializer.Deserialize(stream);
             }
-            return result;
 
         }
 
@@ -38,7 +35,7 @@ namespace DalneLia.IO
         {
             XmlSerializer serializer = new XmlSerializer(typeof(T));
             // FileMode.Create truncates an existing file. The parent folder must already exist.
-            using (System.IO.FileStream stream = new System.IO.FileStream(filePath, System.IO.FileMode.Create))
+            using (FileStream stream = new FileStream(filePath, FileMode.Create))
             {
                 serializer.Serialize(stream, objectToWrite);
             }
