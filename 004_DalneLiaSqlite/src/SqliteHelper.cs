@@ -30,13 +30,12 @@ namespace DalneLia.Sqlite
             catch (Exception ex)
             {
                 // The exception is logged and rethrown, so callers still see every failure.
-                _logger.Warn(ex, $"Cannot query SQLite correctly");
+                _logger.Warn(ex, "Cannot query SQLite correctly");
                 throw;
             }
         }
         public static SqliteDataReader GetDataReader(string connectionText, string commandText)
         {
-            SqliteDataReader dataReader = null;
             SqliteConnection conn = null;
             try
             {
@@ -46,17 +45,16 @@ namespace DalneLia.Sqlite
                 cmd.CommandText = commandText;
                 // CloseConnection ties the connection's lifetime to the reader: disposing the
                 // reader closes it, so callers must always dispose the returned reader.
-                dataReader = cmd.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
+                return cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
             catch (Exception ex)
             {
                 // Before a reader exists nothing else owns the connection, so it is closed here
                 // when opening or executing fails.
                 conn?.Close();
-                _logger.Warn(ex, $"Cannot get data reader from SQLite correctly.");
+                _logger.Warn(ex, "Cannot get data reader from SQLite correctly.");
                 throw ex;
             }
-            return dataReader;
         }
 
         private static void SetConnection(SqliteConnection connection)
