@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Management;
 using System.Text.RegularExpressions;
 
 namespace DalneLia.Infrastructure

@@ -14,13 +14,13 @@ namespace DalneLia.Infrastructure
         public static IEnumerable<string> GetDeviceModelNames() {
             var modelField = "Model";
             var queryStr = "SELECT " + modelField + " FROM " + "Win32_ComputerSystem";
-            using CimSession TempCs = CimSession.Create(null);
-            IEnumerable<CimInstance> TempQueryResults = TempCs.QueryInstances(
+            using CimSession session = CimSession.Create(null);
+            IEnumerable<CimInstance> queryResults = session.QueryInstances(
                 "root\\cimv2", "WQL", queryStr
             );
             // The query runs here, before the session is disposed, and a null property value
             // throws NullReferenceException.
-            return TempQueryResults.Select(x => x.CimInstanceProperties[modelField].Value.ToString()).ToList();
+            return queryResults.Select(x => x.CimInstanceProperties[modelField].Value.ToString()).ToList();
         }
 
         public static IEnumerable<string> GetBiosInformation(string field)
@@ -46,8 +46,8 @@ namespace DalneLia.Infrastructure
             {
                 queryStr += " " + condition;
             }
-            using CimSession TempCs = CimSession.Create(null);
-            return TempCs.QueryInstances("root\\cimv2", "WQL", queryStr).ToList();
+            using CimSession session = CimSession.Create(null);
+            return session.QueryInstances("root\\cimv2", "WQL", queryStr).ToList();
         }
 
         public static bool CheckMmiComputerSystemField(string field, string expectedValue)

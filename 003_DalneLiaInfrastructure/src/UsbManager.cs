@@ -53,9 +53,9 @@ namespace DalneLia.Infrastructure
                         // One UsbData per logical drive, so a disk with two lettered partitions
                         // appears twice and an unlettered disk not at all.
                         foreach (ManagementBaseObject logical in partition.WmiGetRelate(WmiQueryPath.Win32_LogicalDisk)) {
-                            var LogicalPatitionName = logical.GetDiskDriveValue(Win32DiskDriveKey.Name);
+                            var logicalPartitionName = logical.GetDiskDriveValue(Win32DiskDriveKey.Name);
 
-                            var data = new UsbData((UInt32)Convert.ToUInt32(indexArr[0]), name, Convert.ToUInt64(size), LogicalPatitionName, interfaceType);
+                            var data = new UsbData(Convert.ToUInt32(indexArr[0]), name, Convert.ToUInt64(size), logicalPartitionName, interfaceType);
                             _logger.Trace($"Detect USB {data}");
                             list.Add(data);
                         }

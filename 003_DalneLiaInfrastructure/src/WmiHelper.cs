@@ -79,11 +79,11 @@ namespace DalneLia.Infrastructure
 
         internal static void SubscribeWqlEvent(string wqlQuery, EventArrivedEventHandler eventArrived)
         {
-            WqlEventQuery wqlQuery1 = GetWqlEventQuery(wqlQuery);
+            WqlEventQuery eventQuery = GetWqlEventQuery(wqlQuery);
             // The watcher is not kept or stopped, so it runs for the life of the process.
             ManagementEventWatcher managementEventWatcher = new ManagementEventWatcher();
-            managementEventWatcher.EventArrived += new EventArrivedEventHandler(eventArrived);
-            managementEventWatcher.Query = wqlQuery1;
+            managementEventWatcher.EventArrived += eventArrived;
+            managementEventWatcher.Query = eventQuery;
             managementEventWatcher.Start();
         }
 
