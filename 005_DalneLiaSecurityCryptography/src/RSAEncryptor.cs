@@ -29,7 +29,7 @@ namespace DalneLia.Security.Cryptography
         /// Loads the key pair from rsaKey; Sign and Verify call it lazily on first use and then
         /// share the instance.
         /// </summary>
-        private void RsaKeyContainer()
+        private void LoadRsaKey()
         {
             // Create a new instance of the RSACryptoServiceProvider class and automatically create a new key-pair
             rsa = new RSACryptoServiceProvider();
@@ -47,7 +47,7 @@ namespace DalneLia.Security.Cryptography
             // Load the key file
             if (rsa == null)
             {
-                RsaKeyContainer();
+                LoadRsaKey();
             }
 
             // Remove the white-space between the descriptive words and values
@@ -73,7 +73,7 @@ namespace DalneLia.Security.Cryptography
             // Load the key file
             if (rsa == null)
             {
-                RsaKeyContainer();
+                LoadRsaKey();
             }
 
             // Remove the white-space between the descriptive words and values

@@ -46,7 +46,7 @@ namespace DalneLia.Security.Cryptography
                 _tpm = new Tpm2(tpmDevice, Behavior.Strict);
 
                 // Empty authorization value for the owner hierarchy
-                var authPolicy = new AuthValue();
+                var ownerAuth = new AuthValue();
 
                 // Define RSA signing key: 2048 bits, SHA256 signature scheme
                 var templateRsa = new TpmPublic(
@@ -67,7 +67,7 @@ namespace DalneLia.Security.Cryptography
                 _keyAuth = System.Security.Cryptography.RandomNumberGenerator.GetBytes(20);
 
                 // Create RSA primary key in the owner hierarchy returning the public part of it, rsaPublic
-                _keyHandle = _tpm[authPolicy].CreatePrimary(
+                _keyHandle = _tpm[ownerAuth].CreatePrimary(
                     TpmRh.Owner,
                     new SensitiveCreate(_keyAuth, null),
                     templateRsa,
@@ -113,7 +113,7 @@ namespace DalneLia.Security.Cryptography
             //Sign the hash.
             //scheme should be null since the key defines its own signing scheme
             return Convert.ToBase64String(
-                ((SignatureRsa) _tpm[_keyAuth].Sign(_keyHandle, digest, null, TpmHashCheck.Null()) as
+                (_tpm[_keyAuth].Sign(_keyHandle, digest, null, TpmHashCheck.Null()) as
                     SignatureRsassa).sig);
         }
 
