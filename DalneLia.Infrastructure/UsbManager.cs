@@ -2,7 +2,6 @@ using NLog;
 using System;
 using System.Collections.Generic;
 using System.Management;
-using System.Linq;
 
 namespace DalneLia.Infrastructure
 {
