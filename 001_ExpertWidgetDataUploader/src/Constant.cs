@@ -21,7 +21,7 @@ namespace ExpertWidget.DataUploader
         public static readonly string TELEMETRY_ENDPOINT = HOST == null ? null : HOST + "/v2/track";
 
 
-        public static readonly string INSRUMENTATION_KEY = "YOUR_INSTRUMENTATION_KEY";
+        public static readonly string INSTRUMENTATION_KEY = "YOUR_INSTRUMENTATION_KEY";
         public static readonly List<string> SUPPORTED_FAMILY_NAMES = new List<string> { "BRIVERIA ExpertBook", "EXPERTBOOK", "ExpertBook", "BRIVERIA BR1100CKA", "BRIVERIA BR1100FKA" };
         public static readonly List<string> TEST_URLS = HOST == null ? new List<string> { "http://www.bing.com", "http://www.aparat.com", "http://www.baidu.com" } : new List<string> { HOST };
 
@@ -57,7 +57,7 @@ namespace ExpertWidget.DataUploader
 
         // column
         public static readonly string COLUMN_INDEX = "index";
-        public static readonly string COLUMN_LASTUPLOADTTIME = "LastUploadTime";
+        public static readonly string COLUMN_LASTUPLOADTIME = "LastUploadTime";
         public static readonly string COLUMN_GUID = "Guid";
         public static readonly string COLUMN_FNKEYID = "FnKeyId";
         public static readonly string COLUMN_SETTINGTYPEID = "SettingTypeId";

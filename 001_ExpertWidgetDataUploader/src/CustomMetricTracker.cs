@@ -1,9 +1,4 @@
-using Utility.Logger;
 using Microsoft.ApplicationInsights;
-using Microsoft.ApplicationInsights.Extensibility;
-using Microsoft.ApplicationInsights.Extensibility.PerfCounterCollector;
-using Microsoft.ApplicationInsights.Channel;
-using Microsoft.Extensions.DependencyInjection;
 using System;
 
 namespace ExpertWidget.DataUploader

@@ -67,7 +67,7 @@ namespace ExpertWidget.DataUploader
                                 {
                                     var readObject = new string[1] { reader.GetString(0) };
                                     listReport.Add(readObject);
-                                };
+                                }
                             }
 
                         }
@@ -76,7 +76,7 @@ namespace ExpertWidget.DataUploader
             }
             catch (SqliteException e)
             {
-                Logger.Log(Logger.LogType.Warn, "ReadStringsFromDb", e.Message.ToString());
+                Logger.Log(Logger.LogType.Warn, "ReadStringsFromDb", e.Message);
                 // The error is logged and thrown again, so callers still see the failure. Writing
                 // "throw e" restarts the stack trace at this line.
                 throw e;
@@ -136,7 +136,7 @@ namespace ExpertWidget.DataUploader
                                 {
                                     var readObject = new int[1] { reader.GetInt32(0) };
                                     listReport.Add(readObject);
-                                };
+                                }
                             }
 
                         }
@@ -145,7 +145,7 @@ namespace ExpertWidget.DataUploader
             }
             catch (SqliteException e)
             {
-                Logger.Log(Logger.LogType.Warn, "ReadIntsFromDb", e.Message.ToString());
+                Logger.Log(Logger.LogType.Warn, "ReadIntsFromDb", e.Message);
                 throw e;
             }
 
@@ -203,7 +203,7 @@ namespace ExpertWidget.DataUploader
                                 {
                                     var readObject = new long[1] { reader.GetInt64(0) };
                                     listReport.Add(readObject);
-                                };
+                                }
                             }
 
                         }
@@ -212,7 +212,7 @@ namespace ExpertWidget.DataUploader
             }
             catch (SqliteException e)
             {
-                Logger.Log(Logger.LogType.Warn, "ReadLongsFromDb", e.Message.ToString());
+                Logger.Log(Logger.LogType.Warn, "ReadLongsFromDb", e.Message);
                 throw e;
             }
 
@@ -269,7 +269,7 @@ namespace ExpertWidget.DataUploader
                                 {
                                     var readObject = new double[1] { reader.GetDouble(0) };
                                     listReport.Add(readObject);
-                                };
+                                }
                             }
 
                         }
@@ -278,7 +278,7 @@ namespace ExpertWidget.DataUploader
             }
             catch (SqliteException e)
             {
-                Logger.Log(Logger.LogType.Warn, "ReadRealsFromDb", e.Message.ToString());
+                Logger.Log(Logger.LogType.Warn, "ReadRealsFromDb", e.Message);
                 throw e;
             }
 
@@ -307,7 +307,7 @@ namespace ExpertWidget.DataUploader
             }
             catch (SqliteException e)
             {
-                Logger.Log(Logger.LogType.Warn, "ExecuteNonQueryCommandToDb", e.Message.ToString());
+                Logger.Log(Logger.LogType.Warn, "ExecuteNonQueryCommandToDb", e.Message);
                 throw e;
             }
         }
@@ -335,7 +335,7 @@ namespace ExpertWidget.DataUploader
             }
             catch (SqliteException e)
             {
-                Logger.Log(Logger.LogType.Warn, "ExecuteNonQueryCommandToDb", e.Message.ToString());
+                Logger.Log(Logger.LogType.Warn, "ExecuteNonQueryCommandToDb", e.Message);
                 throw e;
             }
         }
@@ -365,7 +365,7 @@ namespace ExpertWidget.DataUploader
             }
             catch (SqliteException e)
             {
-                Logger.Log(Logger.LogType.Warn, "ExecuteNonQueryCommandToDb", e.Message.ToString());
+                Logger.Log(Logger.LogType.Warn, "ExecuteNonQueryCommandToDb", e.Message);
                 throw e;
             }
         }
@@ -389,7 +389,7 @@ namespace ExpertWidget.DataUploader
             }
             catch (SqliteException e)
             {
-                Logger.Log(Logger.LogType.Warn, "ExecuteNonQueryCommandToDb", e.Message.ToString());
+                Logger.Log(Logger.LogType.Warn, "ExecuteNonQueryCommandToDb", e.Message);
                 throw e;
             }
         }

@@ -13,7 +13,7 @@ namespace ExpertWidget.DataUploader.Internet
         /// Returns true as soon as one test URL answers without an exception. URLs are tried in
         /// list order, each with a 10 second limit.
         /// </summary>
-        public static bool CheckIfInternetIsAvailabe()
+        public static bool CheckIfInternetIsAvailable()
         {
             foreach (var url in Constant.TEST_URLS)
             {
@@ -28,7 +28,7 @@ namespace ExpertWidget.DataUploader.Internet
                     // as connected.
                     using (var response = (HttpWebResponse)request.GetResponse())
                     {
-                        Logger.Log(Logger.LogType.Info, "CheckIfInternetIsAvailabe", Constant.TEST_URLS.IndexOf(url).ToString() + " Internet connectivity test passed!");
+                        Logger.Log(Logger.LogType.Info, "CheckIfInternetIsAvailable", Constant.TEST_URLS.IndexOf(url).ToString() + " Internet connectivity test passed!");
                         return true;
                     }
                 }
@@ -37,7 +37,7 @@ namespace ExpertWidget.DataUploader.Internet
 
                 }
             }
-            Logger.Log(Logger.LogType.Warn, "CheckIfInternetIsAvailabe", "Internet connectivity test failed, process will be terminated.");
+            Logger.Log(Logger.LogType.Warn, "CheckIfInternetIsAvailable", "Internet connectivity test failed, process will be terminated.");
             return false;
         }
 

@@ -14,7 +14,7 @@ namespace ExpertWidget.DataUploader
 
             try
             {
-                var listLastUploadTime = DbHelper.ReadLongsFromDb(Constant.DB_PATH, Constant.TABLE_LASTUPLOAD, Constant.COLUMN_LASTUPLOADTTIME);
+                var listLastUploadTime = DbHelper.ReadLongsFromDb(Constant.DB_PATH, Constant.TABLE_LASTUPLOAD, Constant.COLUMN_LASTUPLOADTIME);
 
                 // The first non-zero stored time is used. If there are no rows, value stays 0, so
                 // any positive nowDate passes the check.
@@ -28,8 +28,8 @@ namespace ExpertWidget.DataUploader
                     }
                 }
 
-                // For example, with SECONDS_PER_DAY = 86400, the limit is 259200. A gap of 259199
-                // seconds is still refused.
+                // With SECONDS_PER_DAY = 86399, the limit is 259197. A gap of 259196 seconds is
+                // still refused.
                 if (nowDate - value < Constant.SECONDS_PER_DAY * 3)
                 {
                     Logger.Log(Logger.LogType.Warn, "CheckLastUpload", "LastUpload isn't over 3 days, process will be terminated.");
@@ -42,20 +42,20 @@ namespace ExpertWidget.DataUploader
 
                 DbHelper.ExecuteNonQueryCommandToDb(Constant.DB_PATH,
                                                     "INSERT INTO " + Constant.TABLE_LASTUPLOAD +
-                                                    "(" + Constant.COLUMN_LASTUPLOADTTIME + ") VALUES( " + Constant.ADD_VALUE_1 + ")",
+                                                    "(" + Constant.COLUMN_LASTUPLOADTIME + ") VALUES( " + Constant.ADD_VALUE_1 + ")",
                                                     nowDate);
             }
-            catch (SqliteException e) when (e.SqliteErrorCode == 1)
+            catch (SqliteException e) when (e.SqliteErrorCode == SQLitePCL.raw.SQLITE_ERROR)
             {
-                // SQLITE_ERROR, as for a missing table; other errors, such as a locked database,
-                // reach the caller.
+                // As for a missing table; other errors, such as a locked database, reach the
+                // caller.
                 DbHelper.ExecuteNonQueryCommandToDb(Constant.DB_PATH, "CREATE TABLE IF NOT EXISTS " + Constant.TABLE_LASTUPLOAD +
                                                             "( [" + Constant.COLUMN_INDEX + "] INTEGER NOT NULL PRIMARY KEY AUTOINCREMENT," +
-                                                            "[" + Constant.COLUMN_LASTUPLOADTTIME + "] INTEGER NOT NULL )");
+                                                            "[" + Constant.COLUMN_LASTUPLOADTIME + "] INTEGER NOT NULL )");
 
                 DbHelper.ExecuteNonQueryCommandToDb(Constant.DB_PATH,
                                                     "INSERT INTO " + Constant.TABLE_LASTUPLOAD +
-                                                    "(" + Constant.COLUMN_LASTUPLOADTTIME + ") VALUES( " + Constant.ADD_VALUE_1 + ")",
+                                                    "(" + Constant.COLUMN_LASTUPLOADTIME + ") VALUES( " + Constant.ADD_VALUE_1 + ")",
                                                     nowDate);
             }
 

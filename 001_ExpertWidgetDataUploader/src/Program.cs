@@ -1,9 +1,6 @@
 using ExpertWidget.DataUploader.Internet;
 using Utility.Logger;
 using Microsoft.ApplicationInsights;
-using Microsoft.ApplicationInsights.Extensibility;
-using Microsoft.ApplicationInsights.Extensibility.PerfCounterCollector;
-using Microsoft.ApplicationInsights.Channel;
 using Microsoft.Extensions.DependencyInjection;
 using System;
 
@@ -36,7 +33,7 @@ namespace ExpertWidget.DataUploader
 
             // The checks run in order from least to most costly; the expiration check can delete
             // data, so it runs only when online and an upload is due.
-            if (!InternetHelper.CheckIfInternetIsAvailabe())
+            if (!InternetHelper.CheckIfInternetIsAvailable())
             {
                 return;
             }

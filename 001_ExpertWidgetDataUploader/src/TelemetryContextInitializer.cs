@@ -1,9 +1,7 @@
-using Utility.Logger;
 using Microsoft.ApplicationInsights;
 using Microsoft.ApplicationInsights.Extensibility;
 using Microsoft.ApplicationInsights.Extensibility.PerfCounterCollector;
 using Microsoft.ApplicationInsights.DependencyCollector;
-using Microsoft.ApplicationInsights.Channel;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using System;
@@ -11,11 +9,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.ApplicationInsights.Extensibility.PerfCounterCollector.QuickPulse;
 using Microsoft.ApplicationInsights.WindowsServer;
-using Microsoft.ApplicationInsights.Extensibility.Implementation.ApplicationId;
 using Microsoft.ApplicationInsights.WorkerService;
-using Microsoft.ApplicationInsights.DataContracts;
 using System.Reflection;
-using System.Runtime.InteropServices;
 
 namespace ExpertWidget.DataUploader
 {
@@ -55,7 +50,7 @@ namespace ExpertWidget.DataUploader
                                                                     + "(" + Constant.COLUMN_GUID + ") VALUES( " + Constant.ADD_VALUE_1 + ")", customerGuid);
             }
 
-            telemetryClient.Context.User.Id = customerGuid.ToString();
+            telemetryClient.Context.User.Id = customerGuid;
         }
 
         /// <summary>
@@ -118,7 +113,7 @@ namespace ExpertWidget.DataUploader
             serviceOptions.EnableDependencyTrackingTelemetryModule = false;
             serviceOptions.EnableEventCounterCollectionModule = false;
             serviceOptions.EnablePerformanceCounterCollectionModule = false;
-            serviceOptions.InstrumentationKey = Constant.INSRUMENTATION_KEY;
+            serviceOptions.InstrumentationKey = Constant.INSTRUMENTATION_KEY;
             serviceOptions.EndpointAddress = Constant.TELEMETRY_ENDPOINT ?? serviceOptions.EndpointAddress;
 
             services.AddApplicationInsightsTelemetryWorkerService(serviceOptions);
