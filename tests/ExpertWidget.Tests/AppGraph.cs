@@ -133,7 +133,7 @@ namespace ExpertWidget.Tests
         public AppGraph Load()
         {
             Commands.Initialize();
-            Selection.Intialize();
+            Selection.Initialize();
             return this;
         }
     }

@@ -14,17 +14,17 @@ namespace ExpertWidget.Models
             OriginalTypeName = type;
             if (System.Enum.TryParse(type, out SupportedDefaultFunctionCommandType result))
             {
-                SupportedDefualtType = result;
+                SupportedDefaultType = result;
             }
             else
             {
-                SupportedDefualtType = SupportedDefaultFunctionCommandType.None;
+                SupportedDefaultType = SupportedDefaultFunctionCommandType.None;
                 _logger.Error($"FunctionCommand type: {type} NOT supported.");
             }
         }
 
         public string OriginalTypeName { get; private set; }
-        public SupportedDefaultFunctionCommandType SupportedDefualtType { get; private set; }
+        public SupportedDefaultFunctionCommandType SupportedDefaultType { get; private set; }
 
 
         /// <summary>

@@ -1,4 +1,3 @@
-using DalneLia.Infrastructure;
 using ExpertWidget.Kernel.Enumeration;
 using ExpertWidget.Kernel.Parameter;
 using ExpertWidget.Models.ShellFolder;
@@ -22,10 +21,10 @@ namespace ExpertWidget.Models
             Name = commandType.OriginalTypeName;
         }
 
-        public FunctionCommand(SupportedDefaultFunctionCommandType defaultCommadType)
+        public FunctionCommand(SupportedDefaultFunctionCommandType defaultCommandType)
         {
             Type = FunctionCommandType.Default;
-            Name = defaultCommadType.ToString();
+            Name = defaultCommandType.ToString();
         }
 
         /// <summary>
@@ -100,7 +99,7 @@ namespace ExpertWidget.Models
             {
                 if (IsApp)
                 {
-                    if (_customIconStream != null && _customIconStream is System.IO.MemoryStream)
+                    if (_customIconStream is MemoryStream)
                     {
                         return _customIconStream;
                     }
@@ -119,8 +118,7 @@ namespace ExpertWidget.Models
                 {
                     if (!FunctionCommandMappingParameter.CustomFunctionCommandIconPathMap.TryGetValue(Type, out resultIconPath))
                     {
-                        resultIconPath =
-                            "ms-appx:///UI/Assets/Default.png";
+                        resultIconPath = IconParameter.AssetsIconDefault;
                     }
                 }
                 return resultIconPath;
@@ -142,12 +140,11 @@ namespace ExpertWidget.Models
             }
             set
             {
-                string imageStreamBase64 = value;
                 // An empty value leaves the current icon unchanged. Invalid Base64 throws
                 // FormatException during deserialization.
-                if (!string.IsNullOrEmpty(imageStreamBase64))
+                if (!string.IsNullOrEmpty(value))
                 {
-                    MemoryStream imageMemStream = new(Convert.FromBase64String(imageStreamBase64))
+                    MemoryStream imageMemStream = new(Convert.FromBase64String(value))
                     {
                         Position = 0
                     };
@@ -193,9 +190,9 @@ namespace ExpertWidget.Models
 
             if (disposing)
             {
-                if (ImageOrPath is System.IO.MemoryStream)
+                if (ImageOrPath is MemoryStream imageStream)
                 {
-                    (ImageOrPath as MemoryStream)?.Dispose();
+                    imageStream.Dispose();
                 }
             }
 
@@ -206,8 +203,7 @@ namespace ExpertWidget.Models
         {
             if (!FunctionCommandMappingParameter.DefaultFunctionCommandIconPathMap.TryGetValue(Name, out string resultIconPath))
             {
-                resultIconPath =
-                    "ms-appx:///UI/Assets/Default.png";
+                resultIconPath = IconParameter.AssetsIconDefault;
             }
 
             return resultIconPath;

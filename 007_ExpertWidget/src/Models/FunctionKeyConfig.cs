@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace ExpertWidget.Models
@@ -42,8 +41,7 @@ namespace ExpertWidget.Models
         {
             if (Key > 100)
             {
-                var tmp = Key - 112 + 1;
-                return "fnF" + tmp.ToString();
+                return "fnF" + (Key - (int)Windows.System.VirtualKey.F1 + 1).ToString();
             }
             else
             {

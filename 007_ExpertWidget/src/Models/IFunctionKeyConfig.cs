@@ -1,5 +1,3 @@
-using ExpertWidget.Kernel.Parameter;
-
 namespace ExpertWidget.Models
 {
     /// <summary>

@@ -26,8 +26,7 @@ namespace ExpertWidget.Models
         /// </summary>
         public static LanguageItem MappingLanguage(string currentLanguageID)
         {
-            var mappingLanguageItems = _mappingLanguageItems;
-            foreach (var itemContent in mappingLanguageItems)
+            foreach (var itemContent in _mappingLanguageItems)
             {
                 if (itemContent.Key == currentLanguageID)
                 {
@@ -36,7 +35,7 @@ namespace ExpertWidget.Models
             }
             // find the same TwoLetterISOLanguageName
             var currentLanguageCulture = new CultureInfo(currentLanguageID);
-            foreach (var itemContent in mappingLanguageItems)
+            foreach (var itemContent in _mappingLanguageItems)
             {
                 var curCulture = new CultureInfo(itemContent.Key);
 
@@ -47,7 +46,7 @@ namespace ExpertWidget.Models
             }
 
             var defaultKeyForEnglish = "en";
-            _ = mappingLanguageItems.TryGetValue(key: defaultKeyForEnglish,
+            _ = _mappingLanguageItems.TryGetValue(key: defaultKeyForEnglish,
                                                  out string resultValueForEnglish);
             // default is english
             return new LanguageItem(resultValueForEnglish, defaultKeyForEnglish);

@@ -1,7 +1,6 @@
 using System.IO;
 using ExpertWidget.Kernel.Enumeration;
 using ExpertWidget.Models.ShellFolder;
-using ExpertWidget.Models.ShellFolder.Interfaces;
 
 namespace ExpertWidget.Models
 {
@@ -12,9 +11,9 @@ namespace ExpertWidget.Models
         /// </summary>
         public ShellAppObj CreateShellAppObj(string absoluteFilePath)
         {
-            return new ShellAppObj(System.IO.Path.GetFileName(absoluteFilePath),
+            return new ShellAppObj(Path.GetFileName(absoluteFilePath),
                                 FunctionCommandType.AppExe.ToString(),
-                                System.IO.Path.GetFullPath(absoluteFilePath));
+                                Path.GetFullPath(absoluteFilePath));
         }
     }
 }

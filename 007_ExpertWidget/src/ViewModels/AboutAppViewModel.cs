@@ -1,5 +1,4 @@
 using DalneLia.UI.Interface;
-using ExpertWidget.Kernel;
 using ExpertWidget.Kernel.Parameter;
 using ExpertWidget.Models;
 using ExpertWidget.Models.DataCollector.Interface;
@@ -8,7 +7,6 @@ using NLog;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 
@@ -34,7 +32,7 @@ namespace ExpertWidget.ViewModels
 
         public List<LanguageItem> ListLanguageItems { get; } = new List<LanguageItem>();
 
-        private System.Globalization.CultureInfo _lastLanguageCulture;
+        private CultureInfo _lastLanguageCulture;
 
         private List<LanguageItem> _mappingLanguageItems = new List<LanguageItem>();
 

@@ -48,9 +48,9 @@ namespace ExpertWidget.ViewModels
 
         public CustomFunctionCommandViewModel(IShellAppObjMgr shellAppObjMgr,
                                               IDispatcherService dispatcher,
-                                              IShellAppObjFactory shellAppObjController)
+                                              IShellAppObjFactory shellAppObjFactory)
         {
-            _shellAppObjFactory = shellAppObjController;
+            _shellAppObjFactory = shellAppObjFactory;
             _dispatcherController = dispatcher;
             _shellAppObjMgr = shellAppObjMgr;
             // Path is the starting selection type, so IsSelectionValid first reflects

@@ -28,7 +28,7 @@ namespace ExpertWidget.ViewModels
             _configManager = configManager;
             _dispatcher = dispatcher;
             AddFunctionCommand = new RelayCommand<FunctionCommand>(AddCommandIntoCollection);
-            DeleteFunctionCommand = new RelayCommand<FunctionCommand>(RemoveCommmandFromCollection);
+            DeleteFunctionCommand = new RelayCommand<FunctionCommand>(RemoveCommandFromCollection);
             FunctionCommands = new ObservableCollection<FunctionCommand>();
         }
 
@@ -68,7 +68,7 @@ namespace ExpertWidget.ViewModels
             _configManager.SaveLocalFuncCmdList(FunctionCommands);
         }
 
-        private void RemoveCommmandFromCollection(FunctionCommand command)
+        private void RemoveCommandFromCollection(FunctionCommand command)
         {
             _logger.Info("Remove command from collection");
             FunctionCommands.Remove(command);

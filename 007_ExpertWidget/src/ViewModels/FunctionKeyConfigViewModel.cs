@@ -14,7 +14,7 @@ namespace ExpertWidget.ViewModels
     /// </summary>
     public class FunctionKeyConfigViewModel : ObservableRecipient
     {
-        private ExpertWidget.Models.FunctionCommand? _originalFunctionCommand;
+        private FunctionCommand? _originalFunctionCommand;
         private FunctionKeyConfig _functionKeyConfig;
         private readonly ILogger _logger = LogManager.GetCurrentClassLogger();
 
@@ -118,7 +118,7 @@ namespace ExpertWidget.ViewModels
                 // unchanged.
                 if (IsFunctionCommandChanged)
                 {
-                    SetCustomFunctionCommandtoDefaultFunctionCommand(fromFunctionCommand, toFunctionCommand);
+                    SetCustomFunctionCommandToDefaultFunctionCommand(fromFunctionCommand, toFunctionCommand);
                 }
                 else
                 {
@@ -153,7 +153,7 @@ namespace ExpertWidget.ViewModels
             Messenger.Send<FunctionKeyConfigViewModel, string>(this, FunctionKeySelectionViewModel.ConfigChangedToken);
         }
 
-        private void SetCustomFunctionCommandtoDefaultFunctionCommand(FunctionCommand? fromFunctionCommand, FunctionCommand? toFunctionCommand)
+        private void SetCustomFunctionCommandToDefaultFunctionCommand(FunctionCommand? fromFunctionCommand, FunctionCommand? toFunctionCommand)
         {
             // When the current value matches it wins; the original is updated only when the
             // current does not match.

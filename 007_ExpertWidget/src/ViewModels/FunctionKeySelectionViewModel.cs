@@ -88,7 +88,7 @@ namespace ExpertWidget.ViewModels
             {
                 // Only keys whose config is active count here. With five or more active keys this
                 // is true.
-                return ConvertViewModelsToActiveFunctionKeyConfigs(CurrentFunctionKeyConfigs).Count > 4 ? true : false;
+                return ConvertViewModelsToActiveFunctionKeyConfigs(CurrentFunctionKeyConfigs).Count > 4;
             }
         }
         
@@ -144,7 +144,7 @@ namespace ExpertWidget.ViewModels
         /// holds deep clones, so without value equality this would report a change even right after
         /// loading.
         /// </summary>
-        public bool IsFunctionKeyConfigsChanged => !CurrentFunctionKeyConfigs.SequenceEqual(_originalFunctionKeyConfigs) ? true : false;
+        public bool IsFunctionKeyConfigsChanged => !CurrentFunctionKeyConfigs.SequenceEqual(_originalFunctionKeyConfigs);
 
         public int SelectedFunctionKeyConfigIndex
         {
@@ -223,7 +223,7 @@ namespace ExpertWidget.ViewModels
         /// The config list is read on the calling thread. The collections bound to the view are
         /// only touched inside the dispatched action.
         /// </summary>
-        public void Intialize()
+        public void Initialize()
         {
             _functionKeyConfigData = _configMgr.GetConfigList();
 
@@ -333,7 +333,7 @@ namespace ExpertWidget.ViewModels
             // An empty or null data list ends up as an empty list, never null. The
             // CurrentFunctionKeyConfigs setter then selects the first entry or keeps the same key
             // selected.
-            CurrentFunctionKeyConfigs = null == functionKeyConfigViewModels || functionKeyConfigViewModels.Count() == 0 ?
+            CurrentFunctionKeyConfigs = null == functionKeyConfigViewModels || functionKeyConfigViewModels.Count == 0 ?
                                         new List<FunctionKeyConfigViewModel>() : functionKeyConfigViewModels;
             // The originals are set after the current list, so IsFunctionKeyConfigsChanged is
             // false once both are in place.
@@ -497,8 +497,7 @@ namespace ExpertWidget.ViewModels
             {
                 _logger.Trace("Save function key config of service");
                 var configs = ConvertViewModelsToActiveFunctionKeyConfigs(configViewModels);
-                var result = _configMgr.SaveRemoteConfigList(configs);
-                return result;
+                return _configMgr.SaveRemoteConfigList(configs);
             }
             catch (Exception e)
             {

@@ -1,12 +1,10 @@
 using System;
-using System.Linq;
 using DalneLia.Registry;
 using DalneLia.Registry.RegistryMonitors;
 using DalneLia.UI.Interface;
 using ExpertWidget.Core.Kernel.Enumeration;
 using ExpertWidget.Models.ConfigManager.Interfaces;
 using CommunityToolkit.Mvvm.ComponentModel;
-using CommunityToolkit.Mvvm.Input;
 using Microsoft.Win32;
 using NLog;
 
@@ -139,17 +137,16 @@ namespace ExpertWidget.ViewModels
         {
             try
             {
-                // Read FnKey swicth value
-                string fnSwitchValue;
+                // Read FnKey switch value
                 // The directory and key come from the monitor's configured path, so the value read
                 // is the one being watched.
-                fnSwitchValue = this._localMachine64Registry.GetValue(this._monitor.Directory, this._monitor.Key);
+                string fnSwitchValue = this._localMachine64Registry.GetValue(this._monitor.Directory, this._monitor.Key);
 
                 this._dispatcher.Dispatch(() =>
                 {
                     // Only the exact string "0" means locked. Any other value, including null,
                     // shows the key as unlocked.
-                    if (fnSwitchValue == 0.ToString())
+                    if (fnSwitchValue == "0")
                     {
                         this.SelectedType = FnKeyOption.LockFn;
                     }

@@ -42,9 +42,9 @@ namespace ExpertWidget.ViewModels
             _deviceInfoHelper = deviceInfoHelper;
             _dataCollector = dataCollector;
             _dispatcher = dispatcher;
-            _msimsiInfoProvider = msiInfoProvider;
+            _msiInfoProvider = msiInfoProvider;
             _shellAppObjMgr = shellAppObjMgr;
-            _functionCommmandViewModel = functionCommandsViewModel;
+            _functionCommandsViewModel = functionCommandsViewModel;
             _functionKeySelectionViewModel = functionKeySelectionViewModel;
 
             SetupCommand();
@@ -142,9 +142,9 @@ namespace ExpertWidget.ViewModels
                     {
                         if (isServerConnectness)
                         {
-                            _functionCommmandViewModel?.Initialize();
+                            _functionCommandsViewModel?.Initialize();
 
-                            _functionKeySelectionViewModel?.Intialize();
+                            _functionKeySelectionViewModel?.Initialize();
 
                             isFirstAppOpened = CheckIsAppOpened();
                         }
@@ -235,7 +235,7 @@ namespace ExpertWidget.ViewModels
         /// </summary>
         private bool CheckInstallWPF()
         {
-            var productCodes = _msimsiInfoProvider.GetProductCodes();
+            var productCodes = _msiInfoProvider.GetProductCodes();
 
             if (productCodes == null)
             {
@@ -274,9 +274,9 @@ namespace ExpertWidget.ViewModels
         private readonly IDeviceInfoHelper _deviceInfoHelper;
         private readonly IDataCollector _dataCollector;
         private readonly IDispatcherService _dispatcher;
-        private readonly IMsiInfoProvider _msimsiInfoProvider;
+        private readonly IMsiInfoProvider _msiInfoProvider;
         private readonly IShellAppObjMgr _shellAppObjMgr;
-        private readonly FunctionCommandsViewModel _functionCommmandViewModel;
+        private readonly FunctionCommandsViewModel _functionCommandsViewModel;
         private readonly FunctionKeySelectionViewModel _functionKeySelectionViewModel;
         private static readonly IFileStream<TutorialInfo> _fileStream = new JsonFileStream<TutorialInfo>();
         private readonly string _wpfx64GUID = "{832BAA32-0341-4162-93B6-4277995C2616}";

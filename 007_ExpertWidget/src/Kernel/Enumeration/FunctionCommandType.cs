@@ -1,5 +1,3 @@
-using ExpertWidget.Kernel.Enumeration;
-
 namespace ExpertWidget.Kernel.Enumeration
 {
     /// <summary>

@@ -87,7 +87,7 @@ namespace ExpertWidget.Kernel.Parameter
 
             var reader = new JsonFileStream<Dictionary<string, string>>();
 
-            var resourceName = $"ExpertWidget.Core.LanguageAndDisplayNameMapping.json";
+            var resourceName = "ExpertWidget.Core.LanguageAndDisplayNameMapping.json";
             // GetManifestResourceStream returns null when no resource has this name.
             var stream = assembly.GetManifestResourceStream(resourceName);
 

@@ -1,5 +1,3 @@
-using DalneLia.Registry;
-
 namespace ExpertWidget.Kernel.Parameter
 {
     /// <summary>

@@ -94,8 +94,7 @@ namespace ExpertWidget.Models.CCServiceGrpcClientAgent
             result.Ret = -1;
             try
             {
-                Ccgrpc.FunctionCommandList grpcFuncCmdList = new Ccgrpc.FunctionCommandList();
-                grpcFuncCmdList = ConvertFuncKeyConfigListToGrpcFuncCmdLst(list);
+                Ccgrpc.FunctionCommandList grpcFuncCmdList = ConvertFuncKeyConfigListToGrpcFuncCmdLst(list);
                 CommunicateWithServer(client => {
                     result = client.SetFunctionCommandList(grpcFuncCmdList);
                 });
@@ -140,7 +139,7 @@ namespace ExpertWidget.Models.CCServiceGrpcClientAgent
         
         private List<T> ConvertGrpcFuncCmdLstToFuncKeyConfigList(List<Ccgrpc.FunctionCommand> grpcList)
         {
-            _logger.Info($"Receive {grpcList.Count} funnction command from server");
+            _logger.Info($"Receive {grpcList.Count} function command from server");
             List<T> retList = new List<T>();
             try
             {
@@ -188,13 +187,11 @@ namespace ExpertWidget.Models.CCServiceGrpcClientAgent
             {
                 // Enum.Parse throws on an unknown name. The caller's catch then returns only the
                 // configs converted so far, without padding.
-                Windows.System.VirtualKey temp = (Windows.System.VirtualKey)(System.Enum.Parse(typeof(Windows.System.VirtualKey), grpcItem.Key));
-                funcKeyConfig.Key = (int)temp;
+                funcKeyConfig.Key = (int)(Windows.System.VirtualKey)System.Enum.Parse(typeof(Windows.System.VirtualKey), grpcItem.Key);
             }
             else
             {
-                int temp = int.Parse(grpcItem.Key);
-                funcKeyConfig.Key = temp;
+                funcKeyConfig.Key = int.Parse(grpcItem.Key);
             }
         }
         
@@ -208,17 +205,16 @@ namespace ExpertWidget.Models.CCServiceGrpcClientAgent
                 funcKeyConfigList.Count == 0
                )
             {
-                _logger.Error($"\'funcKeyConfigList\' is null or empty!");
+                _logger.Error("'funcKeyConfigList' is null or empty!");
 
                 return retList;
             }
 
             foreach (T item in funcKeyConfigList)
             {
-                var funcKeyConfig = item as IFunctionKeyConfig;
-                var funcCmd = funcKeyConfig.SelectedFunctionCommand;
+                var funcCmd = item.SelectedFunctionCommand;
                 Ccgrpc.FunctionCommand grpcItem = new Ccgrpc.FunctionCommand();
-                grpcItem.Key = funcKeyConfig.KeySymbol;
+                grpcItem.Key = item.KeySymbol;
                 // The type is sent in lower case, as the server expects.
                 grpcItem.Type = funcCmd.Type.ToString().ToLower();
                 grpcItem.Name = funcCmd.Name;

@@ -237,7 +237,7 @@ namespace ExpertWidget.Models.ConfigManager
 
                 if (parsedList == null || parsedList.Count == 0)
                 {
-                    _logger.Error($"Parsed FunctionCommand List is null or empty!");
+                    _logger.Error("Parsed FunctionCommand List is null or empty!");
                     // An empty or null local list falls back to the server, which also rewrites
                     // the local file.
                     parsedList = GetFuncCmdListFromServer();
@@ -245,7 +245,7 @@ namespace ExpertWidget.Models.ConfigManager
             }
             catch (Exception e)
             {
-                _logger.Error(e,$"Exception occurred while reading local FunctionCommand file");
+                _logger.Error(e,"Exception occurred while reading local FunctionCommand file");
                 parsedList = GetFuncCmdListFromServer();
             }
 

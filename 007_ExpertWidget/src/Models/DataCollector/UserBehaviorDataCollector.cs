@@ -1,8 +1,6 @@
 using System;
-using System.Data;
 using System.Globalization;
 using DalneLia.Sqlite;
-using ExpertWidget.Kernel.Enumeration;
 using ExpertWidget.Kernel.Parameter;
 using ExpertWidget.Models.DataCollector.Interface;
 using Microsoft.Data.Sqlite;
@@ -60,7 +58,7 @@ namespace ExpertWidget.Models.DataCollector
             }
             else
             {
-                _logger.Warn($"Timer already started!");
+                _logger.Warn("Timer already started!");
             }
         }
 
@@ -312,7 +310,7 @@ namespace ExpertWidget.Models.DataCollector
                 {
                     // The row cap is signalled with a SqliteException so the callers' existing
                     // SqliteException catch swallows it.
-                    throw new SqliteException("Already reached the limit.", 1);
+                    throw new SqliteException("Already reached the limit.", SQLitePCL.raw.SQLITE_ERROR);
                 }
             }
             reader.Close();

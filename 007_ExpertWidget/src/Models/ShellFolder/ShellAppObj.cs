@@ -26,7 +26,7 @@ namespace ExpertWidget.Models.ShellFolder
                 using var bitmap = icon.ToBitmap();
                 bitmap.Save(ImageStream, ImageFormat.Png);
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 _logger.Error(ex, "[ ExtractIcon ] unable to extract the icon from the binary");
             }
@@ -60,9 +60,9 @@ namespace ExpertWidget.Models.ShellFolder
         {
             var item = obj as ShellAppObj;
             return obj is ShellAppObj &&
-                   System.String.Equals(Name, item.Name) &&
-                   System.String.Equals(Id, item.Id) &&
-                   System.String.Equals(AppPath, item.AppPath);
+                   string.Equals(Name, item.Name) &&
+                   string.Equals(Id, item.Id) &&
+                   string.Equals(AppPath, item.AppPath);
         }
 
         public override int GetHashCode()

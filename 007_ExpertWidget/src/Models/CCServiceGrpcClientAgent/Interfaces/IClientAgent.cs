@@ -1,5 +1,3 @@
-using ExpertWidget.Kernel.Enumeration;
-using System;
 using System.Collections.Generic;
 
 namespace ExpertWidget.Models.CCServiceGrpcClientAgent.Interfaces
@@ -12,7 +10,7 @@ namespace ExpertWidget.Models.CCServiceGrpcClientAgent.Interfaces
     {
         List<DefaultFunctionCommandTypeProvider> GetFeatureList();
 
-        /// <returns>Func config info. Returns null on gRPC error.</returns>
+        /// <returns>Func config info. Returns an empty list on gRPC error.</returns>
         List<T> GetFuncKeyConfigList();
 
         /// <summary>
