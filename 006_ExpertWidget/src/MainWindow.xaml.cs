@@ -44,7 +44,7 @@ namespace ExpertWidget
             Handle = this;
             RootFrame = this.rootFrame;
 
-            var primaryLanguageID = Windows.Globalization.ApplicationLanguages.PrimaryLanguageOverride;
+            var primaryLanguageID = ApplicationLanguages.PrimaryLanguageOverride;
             int userTutorialVersion = 0;
             // Without the file the user version stays 0, which never matches TutorialVersion, so a
             // first run shows the tutorial.

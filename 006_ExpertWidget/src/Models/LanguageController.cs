@@ -21,7 +21,7 @@ namespace ExpertWidget.Models
 
         public LanguageController()
         {
-            _resourceLoader = Windows.ApplicationModel.Resources.ResourceLoader.GetForViewIndependentUse("Resources");
+            _resourceLoader = ResourceLoader.GetForViewIndependentUse("Resources");
         }
 
         public string GetLanguage()
@@ -56,7 +56,6 @@ namespace ExpertWidget.Models
             }
             catch(Exception)
             {
-                ;
             }
 
             return result;

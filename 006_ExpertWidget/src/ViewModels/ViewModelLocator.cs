@@ -42,7 +42,7 @@ namespace ExpertWidget.ViewModels
             this.Services = ConfigureServices();
         }
 
-        #region Propertie
+        #region Properties
         public IServiceProvider Services { get; }
 
         public IRegistryMonitor RegMonitor
@@ -96,7 +96,7 @@ namespace ExpertWidget.ViewModels
             get => Services.GetService<ILanguageService>();
         }
 
-        public IMessenger Messsenger
+        public IMessenger Messenger
         {
             get => Services.GetService<IMessenger>();
         }
@@ -114,7 +114,7 @@ namespace ExpertWidget.ViewModels
         public IDataCollector DataCollectorService
         {
             get => Services.GetService<IDataCollector>();
-            }
+        }
         #endregion
 
         #region Method
@@ -164,9 +164,7 @@ namespace ExpertWidget.ViewModels
                       .AddSingleton<InputAndTouchViewModel>();
 
             // Build provider of service.
-            var provider = collection.BuildServiceProvider();
-
-            return provider;
+            return collection.BuildServiceProvider();
         }
         #endregion
     }

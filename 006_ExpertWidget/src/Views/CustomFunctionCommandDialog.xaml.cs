@@ -28,12 +28,12 @@ namespace ExpertWidget.Views
         /// </summary>
         public CustomFunctionCommandViewModel ViewModel => _viewModelLocator.CustomFunctionCommand;
 
-        public FunctionCommand SelectedCustonFunctionCommand
+        public FunctionCommand SelectedCustomFunctionCommand
         {
             get { return _viewModelLocator.CustomFunctionCommand.CustomFunctionCommand; }
         }
 
-        public void SetParent(Microsoft.UI.Xaml.XamlRoot xamlRoot)
+        public void SetParent(XamlRoot xamlRoot)
         {
             this.XamlRoot = xamlRoot;
         }
@@ -57,7 +57,7 @@ namespace ExpertWidget.Views
                     // reflects the invalid-URL message shown for a rejected OK.
                     HandleDlgCallback(result);
                 }
-                while (result == ContentDialogResult.Primary && null == SelectedCustonFunctionCommand);
+                while (result == ContentDialogResult.Primary && null == SelectedCustomFunctionCommand);
             }
             finally
             {
@@ -131,12 +131,12 @@ namespace ExpertWidget.Views
             AnimateProgressRing(RefreshButtonRotateTransform.Angle - 360, 400);
         }
 
-        private void AnimateProgressRing(double to, double miliseconds = 400)
+        private void AnimateProgressRing(double to, double milliseconds = 400)
         {
             Storyboard sb = new Storyboard();
 
             var da = new DoubleAnimation();
-            da.Duration = TimeSpan.FromMilliseconds(miliseconds);
+            da.Duration = TimeSpan.FromMilliseconds(milliseconds);
             // Angle on a RotateTransform is not composition-animated, so the animation does not
             // run without this.
             da.EnableDependentAnimation = true;

@@ -30,7 +30,7 @@ namespace ExpertWidget.Views
         /// messenger.
         /// </summary>
         private static ViewModelLocator _viewModelLocator = UI.Utilities.ViewModelLocatorHelper.GetViewModelLocator();
-        private readonly IMessenger _messenger = _viewModelLocator.Messsenger;
+        private readonly IMessenger _messenger = _viewModelLocator.Messenger;
         private readonly IDialogService _dialogService = _viewModelLocator.MsgDlgService;
         private readonly ILogger _logger = LogManager.GetCurrentClassLogger();
 
@@ -349,7 +349,7 @@ namespace ExpertWidget.Views
                 //Window cant drag if set those values at initialization
                 teachingTip.Title = _teachingTipTitleList[_teachingTipOrder];
                 teachingTip.Subtitle = _teachingTipSubtitleList[_teachingTipOrder];
-                btnNextStep.Content = btnNextStep.Content = _teachingTipNextStepContentList[_teachingTipOrder];
+                btnNextStep.Content = _teachingTipNextStepContentList[_teachingTipOrder];
                 runStep.Text = (_teachingTipOrder + 1).ToString();
 
                 teachingTip.IsOpen = true;
@@ -542,7 +542,7 @@ namespace ExpertWidget.Views
             {
                 // The dialog's selection is read only after a Primary result, so a cancelled
                 // dialog adds nothing.
-                _viewModelLocator.FunctionCommandManager.AddFunctionCommand.Execute(CustomFunctionCommandDlg.SelectedCustonFunctionCommand);
+                _viewModelLocator.FunctionCommandManager.AddFunctionCommand.Execute(CustomFunctionCommandDlg.SelectedCustomFunctionCommand);
             }
         }
 
@@ -572,9 +572,9 @@ namespace ExpertWidget.Views
             {
                 // After the startup check finishes, the list is scrolled so the selected command
                 // is visible. This is the same sequence used when a key is checked.
-                if (!(bool)_viewModelLocator.Startup.IsChecking)
+                if (!_viewModelLocator.Startup.IsChecking)
                 {
-                    if ((GetScrollViewer(FunctionListView)) is ScrollViewer svFn)
+                    if (GetScrollViewer(FunctionListView) is ScrollViewer svFn)
                     {
                         svFn.UpdateLayout();
                         svFn.ScrollToVerticalOffset(svFn.ScrollableHeight);

@@ -5,14 +5,14 @@ using Microsoft.UI.Xaml.Documents;
 using ExpertWidget.Resources.StringResources;
 using System;
 using Windows.UI.Core;
-using Particular = ExpertWidget.Resources.StringResources.Resources;
+using StringResources = ExpertWidget.Resources.StringResources.Resources;
 
 namespace ExpertWidget.Views {
     public sealed partial class PersonalDataDialog : ContentDialog {
         public PersonalDataDialog() {
             InitializeComponent();
             // Gives screen readers a name for the dialog.
-            this.SetValue(AutomationProperties.NameProperty, Particular.PersonalDataStatementName);
+            this.SetValue(AutomationProperties.NameProperty, StringResources.PersonalDataStatementName);
         }
 
         private void ContentDialog_Loaded(object sender, RoutedEventArgs e) {
@@ -21,7 +21,7 @@ namespace ExpertWidget.Views {
             txtblockPrivacyPolicy.Inlines.Clear();
 
             Run run = new() {
-                Text = Particular.DataStatementContent5
+                Text = StringResources.DataStatementContent5
             };
             // Inlines render in the order added: intro, link, then ending.
             txtblockPrivacyPolicy.Inlines.Add(run);
@@ -30,12 +30,12 @@ namespace ExpertWidget.Views {
                 NavigateUri = new Uri("https://www.privacy.example/Terms_of_Use_Notice_Privacy_Policy/Privacy_Policy")
             };
             hyperlink.Inlines.Add(new Run() {
-                Text = Particular.BRIVERIAPrivacyPolicy,
+                Text = StringResources.BRIVERIAPrivacyPolicy,
             });
             txtblockPrivacyPolicy.Inlines.Add(hyperlink);
 
             Run run2 = new() {
-                Text = Particular.DataStatementEnding
+                Text = StringResources.DataStatementEnding
             };
             txtblockPrivacyPolicy.Inlines.Add(run2);
         }

@@ -27,12 +27,12 @@ namespace ExpertWidget.Views
             double dpi = MainWindow.Handle.GetDpiForWindow();
             // Scale factor is damped in steps: at 144 DPI (1.5) it becomes 1.275, at 120 DPI
             // (1.25) about 1.19; below 1.24 it is unchanged.
-            var togglingRate = dpi / 96D;
-            if (togglingRate >= 1.48)
+            var scaleFactor = dpi / 96D;
+            if (scaleFactor >= 1.48)
             {
                 dpi *= 0.85;
             }
-            else if (togglingRate >= 1.24)
+            else if (scaleFactor >= 1.24)
             {
                 dpi *= 0.95;
             }

@@ -20,7 +20,7 @@ namespace ExpertWidget.Resources.StringResources
         /// </summary>
         static Resources()
         {
-            _resourceLoader = Windows.ApplicationModel.Resources.ResourceLoader.GetForViewIndependentUse("Resources");
+            _resourceLoader = ResourceLoader.GetForViewIndependentUse("Resources");
         }
 
         /// <summary>

@@ -45,10 +45,9 @@ namespace ExpertWidget.Resources.StringResources
         /// </summary>
         protected override object ProvideValue()
         {
-            var result = String.Empty;
             // The lookup uses the enum member's name as the resource key, so renaming a member
             // silently changes which string is read.
-            result = (Key == KeyEnum.__Undefined) ? String.Empty : _resourceLoader.GetString(Key.ToString());
+            var result = (Key == KeyEnum.__Undefined) ? String.Empty : _resourceLoader.GetString(Key.ToString());
             // The converter gets the looked-up string with a null language; its result is returned
             // as is, even when it is not a string.
             return (Converter is null) ? result : Converter.Convert(result, typeof(string), ConverterParameter, null);

@@ -9,14 +9,14 @@ namespace ExpertWidget.UI.Converters
         {
             bool isInvalid = (bool)value;
             // A null parameter counts as not selected, and any other non-bool value throws.
-            bool isTouchRadioButtonSelected = parameter == null ? false : (bool)parameter;
-            bool isTeachingTipOpend = false;
+            bool isTouchRadioButtonSelected = parameter != null && (bool)parameter;
+            bool isTeachingTipOpen = false;
             // The tip is open only when the value is valid and the touch option is selected.
             if (!isInvalid && isTouchRadioButtonSelected)
             {
-                isTeachingTipOpend = true;
+                isTeachingTipOpen = true;
             }
-            return isTeachingTipOpend;
+            return isTeachingTipOpen;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, string language)

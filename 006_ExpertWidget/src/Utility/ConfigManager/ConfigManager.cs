@@ -45,7 +45,7 @@ namespace ExpertWidget.Utility.ConfigManager
             JsonConfig config = new JsonConfig();
             config.functionkey_list = functionCommandList;
             JsonParser writeJsonParser = new JsonParser(Constant.FUNCTION_LIST_PATH);  // config
-            writeJsonParser.WriteJOSNAsync(config);
+            writeJsonParser.WriteJSONAsync(config);
             return functionCommandList;
         }
 
@@ -59,7 +59,7 @@ namespace ExpertWidget.Utility.ConfigManager
             JsonParser jsonWriter = new JsonParser(Constant.FUNCTION_LIST_PATH);  // config
             JsonConfig config = new JsonConfig();
             config.functionkey_list = list;
-            jsonWriter.WriteJOSNAsync(config);
+            jsonWriter.WriteJSONAsync(config);
         }
 
         /// <summary>

@@ -1,8 +1,5 @@
-using ExpertWidget.Global;
 using ExpertWidget.Models;
-using ExpertWidget.Utility.Logger;
 using System.Collections.Generic;
-using System.Diagnostics.CodeAnalysis;
 
 namespace ExpertWidget.Utility.ConfigManager
 {

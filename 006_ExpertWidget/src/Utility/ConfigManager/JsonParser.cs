@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
-using System.Linq;
 using Newtonsoft.Json;
 
 namespace ExpertWidget.Utility.ConfigManager
@@ -17,7 +15,7 @@ namespace ExpertWidget.Utility.ConfigManager
         }
 
         // Write to a json format
-        public void WriteJOSNAsync(JsonConfig config)
+        public void WriteJSONAsync(JsonConfig config)
         {
             string file = JsonConvert.SerializeObject(config, Newtonsoft.Json.Formatting.Indented);
 
@@ -42,7 +40,7 @@ namespace ExpertWidget.Utility.ConfigManager
 
         public bool FileIsExist()
         {
-            return System.IO.File.Exists(Environment.ExpandEnvironmentVariables(pathWithEnv)) ? true : false;
+            return File.Exists(Environment.ExpandEnvironmentVariables(pathWithEnv));
         }
 
         /// <summary>

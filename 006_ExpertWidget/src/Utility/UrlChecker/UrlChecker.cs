@@ -1,6 +1,5 @@
 using System;
 using System.Net;
-using ExpertWidget.Utility.Logger;
 
 namespace ExpertWidget.Utility.UrlChecker
 {
