@@ -86,7 +86,7 @@ namespace ExpertWidget.Tests
     }
 
     /// <summary>
-    /// The app's models and view models joined as ViewModelLocator (006) joins them, on the
+    /// The app's models and view models joined as the app's ViewModelLocator joins them, on the
     /// device-service stand-in, starting from the service's default list and no list.json.
     /// </summary>
     public class AppGraph
